@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Component with no behaviour of its own.
+/// </summary>
+public class SaveOnlineController : MonoBehaviour
+{
+
+}
