@@ -10,4 +10,6 @@ public class GameParametrs : MonoBehaviour {
     /// While false, enemies stop moving and tower reloads stop advancing.
     /// </summary>
     public static bool ISPLAY = true;
+
+    public enum ROAD_TYPE { LAND = 0, AIR = 1, SHIP = 2 }
 }

@@ -14,6 +14,7 @@ public class tower4_controller : tower_controller
     private float minDeltaTimeShoot;
     public bool isOneShoot;
     private float coefDamage = 2.3f;
+    private float ang;
 
     /// <summary>
     /// One cooldown per gun, filled in init. timeShootUpdate and fire index into it, so init must

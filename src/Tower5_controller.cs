@@ -21,7 +21,7 @@ public class tower5_controller : tower_controller
 
     public override void ActivateBonus(Bonuses bonus)
     {
-        if (bonus == Bonuses.Uron)
+        if (bonus == Bonuses.Damage)
         {
             damage = 2 * damage;
         }

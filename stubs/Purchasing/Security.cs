@@ -1,0 +1,57 @@
+// Stand-in for the purchase receipt checks (namespace UnityEngine.Purchasing.Security).
+// GooglePlayTangle and AppleTangle are the project's own generated key holders that Purchaser.cs:151
+// names; they are on the build gap list and sit here. No key ships and none is made: both hold
+// no key (an empty array), so CrossPlatformValidator.Validate always throws IAPSecurityException
+// and no receipt passes.
+using System;
+
+namespace UnityEngine.Purchasing.Security
+{
+    public class GooglePlayTangle
+    {
+        public static byte[] Data()
+        {
+            return new byte[0];
+        }
+    }
+
+    public class AppleTangle
+    {
+        public static byte[] Data()
+        {
+            return new byte[0];
+        }
+    }
+
+    public interface IPurchaseReceipt
+    {
+    }
+
+    public class IAPSecurityException : Exception
+    {
+        public IAPSecurityException(string message) : base(message)
+        {
+        }
+    }
+
+    public class CrossPlatformValidator
+    {
+        private readonly bool hasKeys;
+
+        public CrossPlatformValidator(byte[] googlePublicKey, byte[] appleRootCert, string appBundleId)
+        {
+            hasKeys = googlePublicKey != null && googlePublicKey.Length > 0
+                && appleRootCert != null && appleRootCert.Length > 0;
+        }
+
+        /// <summary>Always throws: without keys nothing can be checked, and no receipt here is signed.</summary>
+        public IPurchaseReceipt[] Validate(string unityIAPReceipt)
+        {
+            if (!hasKeys)
+            {
+                throw new IAPSecurityException("No key to check the receipt against.");
+            }
+            throw new IAPSecurityException("The receipt is not signed.");
+        }
+    }
+}
