@@ -25,6 +25,11 @@ public abstract class EngineTest
     {
         Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
         EngineHost.Reset();
+        UnityEngine.Advertisements.Advertisement.ResetStandIn();
+        UnityEngine.Purchasing.UnityPurchasing.ResetStandIn();
+        GooglePlayGames.PlayGamesPlatform.ResetStandIn();
+        Social.ResetStandIn();
+        SmartLocalization.LanguageManager.ResetStandIn();
         if (statics == null) statics = Snapshot();
         foreach ((FieldInfo f, object v) in statics) f.SetValue(null, Copy(v));
     }
