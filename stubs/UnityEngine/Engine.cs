@@ -169,7 +169,7 @@ namespace UnityEngine
     {
         public Sprite(float width, float height) { this.width = width; this.height = height; }
         readonly float width, height;
-        public float pixelsPerUnit { get { return 100f; } }
+        public float pixelsPerUnit { get { return 1f; } }
         public Vector2 pivot { get { return new Vector2(width / 2, height / 2); } }
         public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(width / pixelsPerUnit, height / pixelsPerUnit, 0.2f)); } }
     }
@@ -198,7 +198,7 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public float orthographicSize = 5f;
+        public float orthographicSize = 360f;
         public RenderTexture targetTexture;
         public static Camera main
         {
@@ -360,7 +360,7 @@ namespace UnityEngine
     /// <summary>Animator parameters, and clips that call a method on the object when they end.</summary>
     public class Animator : Behaviour
     {
-        public class Clip { public string parameter; public float seconds; public string method; internal float left = -1; }
+        [Serializable] public class Clip { public string parameter; public float seconds; public string method; internal float left = -1; }
         public List<Clip> clips = new List<Clip>();
         public float speed = 1f;
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();

@@ -369,6 +369,8 @@ namespace UnityEngine
         static object Map(object v, Dictionary<Object, Object> map)
         {
             if (v is Object o) return map.TryGetValue(o, out Object m) ? m : o;
+            if (v != null && v.GetType().IsClass && v.GetType().IsSerializable && !(v is string) && !(v is IEnumerable) && !(v is Delegate))
+                return typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(v, null);
             if (v is Array arr)
             {
                 Array copy = (Array)arr.Clone();
