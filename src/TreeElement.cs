@@ -246,8 +246,9 @@ public class TreeElement : MonoBehaviour {
             }
             
             // This runs even when no purchase happened in this call, so clicking a bought node
-            // makes it the chosen one among its alternatives and saves that choice.
-            if(isBuy)
+            // makes it the chosen one among its alternatives and saves that choice. The choice key
+            // is a tower key: plane and rocket pages share idMagazine 0 with tower page 0.
+            if(isBuy && type == TypeMagazine.Tower)
             {
                 if(equal.Count != 0)
                 {
