@@ -31,8 +31,6 @@ namespace UnityEngine.Advertisements
         /// <summary>Test record: the placement id of every Show call, in order.</summary>
         public static readonly List<string> TestShown = new List<string>();
 
-        private static int generation;
-
         public static bool isSupported
         {
             get { return true; }
@@ -59,26 +57,15 @@ namespace UnityEngine.Advertisements
         {
             TestShown.Add(placementId);
             ShowResult result = IsReady(placementId) ? TestShowResult : ShowResult.Failed;
-            Action<ShowResult> callback = showOptions != null ? showOptions.resultCallback : null;
-            if (callback == null)
+            if (showOptions != null && showOptions.resultCallback != null)
             {
-                return;
+                EngineHost.NextFrame(() => showOptions.resultCallback(result));
             }
-            int shownIn = generation;
-            EngineHost.NextFrame(() =>
-            {
-                // A Show made before a reset must not answer into the next test.
-                if (shownIn == generation)
-                {
-                    callback(result);
-                }
-            });
         }
 
         /// <summary>Back to a fresh stand-in: not initialized, Finished, ready, nothing shown.</summary>
         public static void ResetStandIn()
         {
-            generation++;
             isInitialized = false;
             TestShowResult = ShowResult.Finished;
             TestNotReady = false;

@@ -2,8 +2,8 @@
 // GooglePlayGames.BasicApi, GooglePlayGames.BasicApi.Events, GooglePlayGames.OurUtils).
 // Nothing leaves the machine. Sign-in (through UnityEngine.Social.localUser) succeeds for a local
 // player unless a test sets TestSignInFails. Scores, achievement unlocks and event increments are
-// recorded in the public statics below (tests read them) and answered true while signed in, false
-// otherwise. The Show...UI calls write a log line. ResetStandIn() clears it all.
+// recorded in the public statics below (tests read them) and answered true. The Show...UI calls
+// write a log line. ResetStandIn() clears it all.
 using System;
 using System.Collections.Generic;
 using GooglePlayGames.BasicApi;
@@ -82,7 +82,7 @@ namespace GooglePlayGames
             }
             if (callback != null)
             {
-                callback(UnityEngine.Social.localUser.authenticated);
+                callback(true);
             }
         }
 
@@ -155,10 +155,7 @@ namespace GooglePlayGames.BasicApi
     public enum ResponseStatus
     {
         Success = 1,
-        SuccessFromCache = 2,
-        Failed = -1,
-        NotSignedIn = -2,
-        Timeout = -3
+        Failed = -1
     }
 }
 

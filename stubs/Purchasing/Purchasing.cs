@@ -42,15 +42,9 @@ namespace UnityEngine.Purchasing
 
     public class StandardPurchasingModule : IPurchasingModule
     {
-        private static readonly StandardPurchasingModule instance = new StandardPurchasingModule();
-
-        private StandardPurchasingModule()
-        {
-        }
-
         public static StandardPurchasingModule Instance()
         {
-            return instance;
+            return new StandardPurchasingModule();
         }
     }
 
@@ -64,108 +58,66 @@ namespace UnityEngine.Purchasing
         void SetPublicKey(string key);
     }
 
-    /// <summary>Store-specific ids of one product: Add(id, stores) in a collection initializer.</summary>
+    /// <summary>Store-specific ids of one product, for a collection initializer; the stand-in
+    /// sells every product under its own id, so they are not kept.</summary>
     public class IDs : IEnumerable
     {
-        private readonly List<KeyValuePair<string, string>> idByStore = new List<KeyValuePair<string, string>>();
-
         public void Add(string id, params string[] stores)
         {
-            foreach (string store in stores)
-            {
-                idByStore.Add(new KeyValuePair<string, string>(store, id));
-            }
         }
 
         public IEnumerator GetEnumerator()
         {
-            return idByStore.GetEnumerator();
+            return new string[0].GetEnumerator();
         }
     }
 
-    public class ConfigurationBuilder
+    public class ConfigurationBuilder : IGooglePlayConfiguration
     {
-        internal readonly List<ProductDefinition> definitions = new List<ProductDefinition>();
+        internal readonly List<string> ids = new List<string>();
         internal bool googlePublicKeySet;
 
-        private ConfigurationBuilder()
-        {
-        }
-
-        public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest)
+        public static ConfigurationBuilder Instance(IPurchasingModule module)
         {
             return new ConfigurationBuilder();
         }
 
         public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
         {
-            definitions.RemoveAll(d => d.id == id);
-            definitions.Add(new ProductDefinition(id));
+            ids.Add(id);
             return this;
         }
 
         /// <summary>Only the Google Play configuration exists here.</summary>
         public T Configure<T>()
         {
-            object configuration = new GooglePlayConfiguration(this);
-            if (configuration is T asked)
-            {
-                return asked;
-            }
-            throw new NotSupportedException("No store configuration " + typeof(T).Name + " in the purchase stand-in.");
+            return (T)(object)this;
         }
 
-        private sealed class GooglePlayConfiguration : IGooglePlayConfiguration
+        void IGooglePlayConfiguration.SetPublicKey(string key)
         {
-            private readonly ConfigurationBuilder builder;
-
-            internal GooglePlayConfiguration(ConfigurationBuilder builder)
-            {
-                this.builder = builder;
-            }
-
-            public void SetPublicKey(string key)
-            {
-                // Any key: no purchase here is ever signed for it.
-                builder.googlePublicKeySet = true;
-            }
+            // Any key: no purchase here is ever signed for it.
+            googlePublicKeySet = true;
         }
     }
 
     public class ProductDefinition
     {
-        internal ProductDefinition(string id)
-        {
-            this.id = id;
-        }
-
-        public string id { get; private set; }
+        public string id { get; internal set; }
     }
 
     public class ProductMetadata
     {
-        internal ProductMetadata(string localizedPriceString)
-        {
-            this.localizedPriceString = localizedPriceString;
-        }
-
-        public string localizedPriceString { get; private set; }
+        public string localizedPriceString { get; internal set; }
     }
 
     public class Product
     {
-        internal Product(ProductDefinition definition, ProductMetadata metadata, bool availableToPurchase)
-        {
-            this.definition = definition;
-            this.metadata = metadata;
-            this.availableToPurchase = availableToPurchase;
-        }
+        public ProductDefinition definition { get; internal set; }
 
-        public ProductDefinition definition { get; private set; }
+        public ProductMetadata metadata { get; internal set; }
 
-        public ProductMetadata metadata { get; private set; }
-
-        public bool availableToPurchase { get; private set; }
+        public bool availableToPurchase { get; internal set; }
 
         /// <summary>Null until a paying stand-in store delivers it; then a plain, unsigned string.</summary>
         public string receipt { get; internal set; }
@@ -173,32 +125,22 @@ namespace UnityEngine.Purchasing
 
     public class ProductCollection
     {
-        private readonly Product[] products;
-
-        internal ProductCollection(Product[] products)
+        internal ProductCollection(Product[] all)
         {
-            this.products = products;
+            this.all = all;
         }
 
-        public Product[] all
-        {
-            get { return products; }
-        }
+        public Product[] all { get; private set; }
 
         public Product WithID(string id)
         {
-            return Array.Find(products, p => p.definition.id == id);
+            return Array.Find(all, p => p.definition.id == id);
         }
     }
 
     public class PurchaseEventArgs
     {
-        internal PurchaseEventArgs(Product purchasedProduct)
-        {
-            this.purchasedProduct = purchasedProduct;
-        }
-
-        public Product purchasedProduct { get; private set; }
+        public Product purchasedProduct { get; internal set; }
     }
 
     public interface IExtensionProvider
@@ -228,29 +170,16 @@ namespace UnityEngine.Purchasing
         /// <summary>Answers on the next frame, like a store that answers later.</summary>
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
-            List<ProductDefinition> definitions = new List<ProductDefinition>(builder.definitions);
-            bool keySet = builder.googlePublicKeySet;
-            int calledIn = TestStore.generation;
             EngineHost.NextFrame(() =>
             {
-                if (calledIn != TestStore.generation)
-                {
-                    return;
-                }
-                if (!TestStore.IsAvailable)
+                if (!TestStore.available)
                 {
                     TestStore.Outcomes.Add("initialize: PurchasingUnavailable");
                     listener.OnInitializeFailed(InitializationFailureReason.PurchasingUnavailable);
                     return;
                 }
-                StandInStore store = new StandInStore(listener, definitions, keySet);
-                if (Array.TrueForAll(store.products.all, p => !p.availableToPurchase))
-                {
-                    TestStore.Outcomes.Add("initialize: NoProductsAvailable");
-                    listener.OnInitializeFailed(InitializationFailureReason.NoProductsAvailable);
-                    return;
-                }
                 TestStore.Outcomes.Add("initialize: ok");
+                StandInStore store = new StandInStore(listener, builder);
                 listener.OnInitialized(store, store);
             });
         }
@@ -261,16 +190,13 @@ namespace UnityEngine.Purchasing
         /// </summary>
         public static class TestStore
         {
-            internal static int generation;
-            private static readonly Dictionary<string, string> prices = new Dictionary<string, string>();
+            internal static bool available;
+            internal static bool pays;
+            internal static readonly Dictionary<string, string> prices = new Dictionary<string, string>();
 
             /// <summary>What the stand-in answered, in order, e.g. "initialize: ok",
             /// "buy item_0: PaymentDeclined", "buy item_0: delivered, Complete".</summary>
             public static readonly List<string> Outcomes = new List<string>();
-
-            public static bool IsAvailable { get; private set; }
-
-            public static bool PurchasesPay { get; private set; }
 
             /// <summary>
             /// Later Initialize calls answer OnInitialized with the builder's products. A product
@@ -279,7 +205,7 @@ namespace UnityEngine.Purchasing
             /// </summary>
             public static void MakeAvailable(IDictionary<string, string> priceStringById)
             {
-                IsAvailable = true;
+                available = true;
                 prices.Clear();
                 foreach (KeyValuePair<string, string> pair in priceStringById)
                 {
@@ -291,51 +217,39 @@ namespace UnityEngine.Purchasing
             /// unless the builder was given a public key.</summary>
             public static void MakePurchasesPay()
             {
-                PurchasesPay = true;
-            }
-
-            /// <summary>Back to no store, nothing paid, no outcomes; answers still pending are dropped.</summary>
-            public static void ResetStandIn()
-            {
-                generation++;
-                IsAvailable = false;
-                PurchasesPay = false;
-                prices.Clear();
-                Outcomes.Clear();
-            }
-
-            internal static string PriceOf(string id)
-            {
-                string price;
-                return prices.TryGetValue(id, out price) ? price : null;
+                pays = true;
             }
         }
 
-        /// <summary>Same as TestStore.ResetStandIn().</summary>
+        /// <summary>Back to no store, nothing paid, no outcomes.</summary>
         public static void ResetStandIn()
         {
-            TestStore.ResetStandIn();
+            TestStore.available = false;
+            TestStore.pays = false;
+            TestStore.prices.Clear();
+            TestStore.Outcomes.Clear();
         }
 
         private sealed class StandInStore : IStoreController, IExtensionProvider
         {
             private readonly IStoreListener listener;
             private readonly bool googlePublicKeySet;
-            private readonly int createdIn;
-            private int receipts;
 
-            internal StandInStore(IStoreListener listener, List<ProductDefinition> definitions, bool googlePublicKeySet)
+            internal StandInStore(IStoreListener listener, ConfigurationBuilder builder)
             {
                 this.listener = listener;
-                this.googlePublicKeySet = googlePublicKeySet;
-                createdIn = TestStore.generation;
-                Product[] list = new Product[definitions.Count];
-                for (int i = 0; i < list.Length; i++)
+                googlePublicKeySet = builder.googlePublicKeySet;
+                products = new ProductCollection(builder.ids.ConvertAll(id =>
                 {
-                    string price = TestStore.PriceOf(definitions[i].id);
-                    list[i] = new Product(definitions[i], new ProductMetadata(price ?? ""), price != null);
-                }
-                products = new ProductCollection(list);
+                    string price;
+                    bool priced = TestStore.prices.TryGetValue(id, out price);
+                    return new Product
+                    {
+                        definition = new ProductDefinition { id = id },
+                        metadata = new ProductMetadata { localizedPriceString = priced ? price : "" },
+                        availableToPurchase = priced
+                    };
+                }).ToArray());
             }
 
             public ProductCollection products { get; private set; }
@@ -345,39 +259,30 @@ namespace UnityEngine.Purchasing
             {
                 EngineHost.NextFrame(() =>
                 {
-                    if (createdIn == TestStore.generation)
+                    string name = "buy " + product.definition.id + ": ";
+                    PurchaseFailureReason reason;
+                    if (!product.availableToPurchase)
                     {
-                        Answer(product);
+                        reason = PurchaseFailureReason.ProductUnavailable;
                     }
+                    else if (!TestStore.pays)
+                    {
+                        reason = PurchaseFailureReason.PaymentDeclined;
+                    }
+                    else if (googlePublicKeySet)
+                    {
+                        reason = PurchaseFailureReason.SignatureInvalid;
+                    }
+                    else
+                    {
+                        product.receipt = "stand-in receipt for " + product.definition.id + " (unsigned)";
+                        PurchaseProcessingResult result = listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = product });
+                        TestStore.Outcomes.Add(name + "delivered, " + result);
+                        return;
+                    }
+                    TestStore.Outcomes.Add(name + reason);
+                    listener.OnPurchaseFailed(product, reason);
                 });
-            }
-
-            private void Answer(Product product)
-            {
-                string name = "buy " + (product != null ? product.definition.id : "(null)") + ": ";
-                PurchaseFailureReason reason;
-                if (product == null || products.WithID(product.definition.id) != product || !product.availableToPurchase)
-                {
-                    reason = PurchaseFailureReason.ProductUnavailable;
-                }
-                else if (!TestStore.PurchasesPay)
-                {
-                    reason = PurchaseFailureReason.PaymentDeclined;
-                }
-                else if (googlePublicKeySet)
-                {
-                    reason = PurchaseFailureReason.SignatureInvalid;
-                }
-                else
-                {
-                    receipts++;
-                    product.receipt = "stand-in receipt " + receipts + " for " + product.definition.id + " (unsigned)";
-                    PurchaseProcessingResult result = listener.ProcessPurchase(new PurchaseEventArgs(product));
-                    TestStore.Outcomes.Add(name + "delivered, " + result);
-                    return;
-                }
-                TestStore.Outcomes.Add(name + reason);
-                listener.OnPurchaseFailed(product, reason);
             }
         }
     }

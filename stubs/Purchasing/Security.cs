@@ -36,22 +36,14 @@ namespace UnityEngine.Purchasing.Security
 
     public class CrossPlatformValidator
     {
-        private readonly bool hasKeys;
-
         public CrossPlatformValidator(byte[] googlePublicKey, byte[] appleRootCert, string appBundleId)
         {
-            hasKeys = googlePublicKey != null && googlePublicKey.Length > 0
-                && appleRootCert != null && appleRootCert.Length > 0;
         }
 
-        /// <summary>Always throws: without keys nothing can be checked, and no receipt here is signed.</summary>
+        /// <summary>Always throws: there is no key to check a receipt against.</summary>
         public IPurchaseReceipt[] Validate(string unityIAPReceipt)
         {
-            if (!hasKeys)
-            {
-                throw new IAPSecurityException("No key to check the receipt against.");
-            }
-            throw new IAPSecurityException("The receipt is not signed.");
+            throw new IAPSecurityException("No key to check the receipt against.");
         }
     }
 }

@@ -2,8 +2,7 @@
 // UnityEngine.SocialPlatforms.ILocalUser), served by the Play Games stand-in
 // (stubs/GooglePlayGames). Authenticate answers on the next frame: true for the local player,
 // false when a test set GooglePlayGames.PlayGamesPlatform.TestSignInFails. ReportScore records the
-// score in PlayGamesPlatform.ReportedScores and answers whether the user is signed in.
-// ResetStandIn() signs the user out.
+// score in PlayGamesPlatform.ReportedScores and answers true. ResetStandIn() signs the user out.
 using System;
 using UnityEngine.SocialPlatforms;
 
@@ -33,7 +32,7 @@ namespace UnityEngine
             GooglePlayGames.PlayGamesPlatform.RecordScore(score, board);
             if (callback != null)
             {
-                callback(user.authenticated);
+                callback(true);
             }
         }
 
@@ -42,7 +41,7 @@ namespace UnityEngine
             GooglePlayGames.PlayGamesPlatform.ShowUI("achievements");
         }
 
-        /// <summary>Back to a signed-out user; sign-ins still pending are dropped.</summary>
+        /// <summary>Back to a signed-out user.</summary>
         public static void ResetStandIn()
         {
             user.Reset();
@@ -50,19 +49,12 @@ namespace UnityEngine
 
         private sealed class LocalUser : ILocalUser
         {
-            private int generation;
-
             public bool authenticated { get; private set; }
 
             public void Authenticate(Action<bool> callback)
             {
-                int askedIn = generation;
                 EngineHost.NextFrame(() =>
                 {
-                    if (askedIn != generation)
-                    {
-                        return;
-                    }
                     authenticated = !GooglePlayGames.PlayGamesPlatform.TestSignInFails;
                     if (callback != null)
                     {
@@ -73,7 +65,6 @@ namespace UnityEngine
 
             internal void Reset()
             {
-                generation++;
                 authenticated = false;
             }
         }
