@@ -122,7 +122,7 @@ public class ShopTests : EngineTest
         ui.fade = fade;
         ui.firstLoadCanvas = firstLoad;
         title = Label("Magazine Name", canvas);
-        Text towersName = Label("Towers Name", canvas, "magazine_towers");
+        Text towersName = Label("Towers Name", canvas, "tower_0_name");
 
         buy = Add<BuyButtonController>("Buy Button", canvas);
         buy.activeState = Obj("active", buy.transform, false);
@@ -162,12 +162,12 @@ public class ShopTests : EngineTest
             tab.magazineOffThisButton = page;
             tabs.Add(tab);
         }
-        plane = Skill("Planes", TypeMagazine.Plane, pages, Label("Planes Name", canvas, "magazine_planes"));
-        SubMagazineController rocket = Skill("Rockets", TypeMagazine.Rocket, pages, Label("Rockets Name", canvas, "magazine_rockets"));
+        plane = Skill("Planes", TypeMagazine.Plane, pages, Label("Planes Name", canvas, "tower_1_name"));
+        SubMagazineController rocket = Skill("Rockets", TypeMagazine.Rocket, pages, Label("Rockets Name", canvas, "tower_2_name"));
 
         bonuses = Off<SubMagazineAbilityBonuses>("Bonuses", pages);
         bonuses.magazineName = title;
-        bonuses.myName = Label("name", bonuses.transform, "magazine_bonuses");
+        bonuses.myName = Label("name", bonuses.transform, "tower_3_name");
         bonuses.bonusButton = new List<SubMagazineBonusButton>();
         foreach (tower_controller.Bonuses b in new[] { tower_controller.Bonuses.Damage, tower_controller.Bonuses.Speed })
         {
@@ -184,7 +184,7 @@ public class ShopTests : EngineTest
 
         player = Off<SubMagazinePlayerAbilityController>("Player", pages);
         player.magazineName = title;
-        player.thisMagazineName = Label("name", player.transform, "magazine_player");
+        player.thisMagazineName = Label("name", player.transform, "tower_4_name");
         player.bonusText = new List<Text>();
         player.pricesText = new List<Text>();
         for (int i = 0; i < 3; i++)
@@ -195,7 +195,7 @@ public class ShopTests : EngineTest
 
         donatePage = Off<SubMagazineDonate>("Donate", pages);
         donatePage.magazineName = title;
-        donatePage.myName = Label("name", donatePage.transform, "magazine_donate");
+        donatePage.myName = Label("name", donatePage.transform, "tower_5_name");
         donatePage.noAdButton = Obj("No Ads", donatePage.transform);
         donatePage.unrealButton = Obj("Unreal", donatePage.transform);
         donate = donatePage.gameObject.AddComponent<MagazineDonateController>();
@@ -402,10 +402,10 @@ public class ShopTests : EngineTest
         PrefManager.SetPref(PrefManager.RocketBonus, 0, 0, 0);
         PrefManager.SetPref(PrefManager.RocketDamageBonus, 0, 15f);
         Transform panel = Add<MagazineInfoPanelController>("Panel Info").transform;
-        Text shared = Label("title", panel, "tower_name");
+        Text shared = Label("title", panel, "tower_6_name");
         Obj("close", panel);
         for (int i = 0; i < 14; i++) Obj("kind " + i, panel, false);
-        Text local = Label("text", Obj("TextBox", null).transform, "description");
+        Text local = Label("text", Obj("TextBox", null).transform, "tower_7_name");
 
         MagazineItemDescription[] d = new MagazineItemDescription[3];
         int[] kinds = { 0, 3, 7 };
@@ -434,8 +434,8 @@ public class ShopTests : EngineTest
         d[0].gameObject.SetActive(true);
         Assert.Equal("37.5", Value(d[0].type_0_damageText));
         Assert.Equal("4.5", Value(d[0].type_0_asText));
-        Assert.Equal("Description", d[0].descriptionText.text);
-        Assert.Equal("Tower", shared.text);
+        Assert.Equal("Gun tower V", d[0].descriptionText.text);
+        Assert.Equal("Gun tower IV", shared.text);
         Assert.True(panel.GetChild(2).gameObject.activeSelf);
         Assert.False(d[0].needXpText.gameObject.activeSelf);
 
@@ -490,7 +490,7 @@ public class ShopTests : EngineTest
         Prefs(6300, 1);
         Build();
         player.gameObject.SetActive(true);
-        Assert.Equal("Commander", title.text);
+        Assert.Equal("Lightning tower", title.text);
 
         player.IncreaseBonus(1);
         Assert.Equal(5, PrefManager.GetIntPref(PrefManager.PlayerBonus, 1));
@@ -525,7 +525,7 @@ public class ShopTests : EngineTest
         Assert.True(donate.xpItemDonate[1].activeSelf);
 
         donatePage.gameObject.SetActive(true);
-        Assert.Equal("Store", title.text);
+        Assert.Equal("Gun tower III", title.text);
         Assert.False(donatePage.noAdButton.activeSelf);
         Assert.True(donatePage.unrealButton.activeSelf);
         PrefManager.SetPref(PrefManager.IsUnrealUnlock, 1);
@@ -548,7 +548,7 @@ public class ShopTests : EngineTest
         tabs[1].OpenMagazine();
         Assert.True(towers[1].gameObject.activeSelf);
         Assert.False(towers[0].gameObject.activeSelf);
-        Assert.Equal("Towers", title.text);
+        Assert.Equal("Gun tower", title.text);
         Assert.True(tabs[1].onGameObject.activeSelf);
         Assert.False(tabs[0].onGameObject.activeSelf);
         Assert.True(tabs[0].offGameObject.activeSelf);
