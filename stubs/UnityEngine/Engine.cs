@@ -36,7 +36,7 @@ namespace UnityEngine
     public static class Input
     {
         static bool down, up, held, dispatched;
-        static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
         static Touch[] touches = new Touch[0];
         public static Vector3 mousePosition;
         public static Gyroscope gyro { get; } = new Gyroscope();
@@ -46,17 +46,20 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) { return button == 0 && up; }
         public static bool GetMouseButton(int button) { return button == 0 && held; }
         public static bool GetKeyDown(KeyCode key) { return keys.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return keys.Contains(key); }
+        public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
 
         /// <summary>Presses the left button at a screen point during the next frame.</summary>
         public static void MouseDown(Vector3 screen) { mousePosition = screen; down = true; held = true; dispatched = false; }
         public static void MouseMove(Vector3 screen) { mousePosition = screen; }
         public static void MouseUp(Vector3 screen) { mousePosition = screen; up = true; held = false; }
         /// <summary>A key tap seen by GetKeyDown and GetKeyUp during the next frame.</summary>
-        public static void PressKey(KeyCode key) { keys.Add(key); }
+        public static void PressKey(KeyCode key) { keys.Add(key); keysUp.Add(key); }
+        /// <summary>A key going down during the next frame (GetKeyDown only); ReleaseKey lets it up in a later one.</summary>
+        public static void HoldKey(KeyCode key) { keys.Add(key); }
+        public static void ReleaseKey(KeyCode key) { keysUp.Add(key); }
         public static void SetTouches(params Touch[] t) { touches = t; }
 
-        internal static void Reset() { down = up = held = false; keys.Clear(); touches = new Touch[0]; mousePosition = Vector3.zero; }
+        internal static void Reset() { down = up = held = false; keys.Clear(); keysUp.Clear(); touches = new Touch[0]; mousePosition = Vector3.zero; }
         internal static void DispatchMouse()
         {
             if (!down || dispatched) return;
@@ -66,7 +69,7 @@ namespace UnityEngine
             Collider2D hit = Physics2D.ColliderAt(cam.ScreenToWorldPoint(mousePosition));
             if (hit != null) EngineHost.SendMessage(hit.gameObject, "OnMouseDown");
         }
-        internal static void EndFrame() { down = false; up = false; keys.Clear(); }
+        internal static void EndFrame() { down = false; up = false; keys.Clear(); keysUp.Clear(); }
     }
 
     /// <summary>Saved settings: int, float and string values; kept in a file only when UseFile was called.</summary>

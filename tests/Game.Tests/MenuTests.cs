@@ -95,6 +95,10 @@ public class MenuTests : EngineTest
         settings.effect_off = Add<Image>("effect off", settings.transform);
         settings.sound_off.gameObject.SetActive(false);
         settings.effect_off.gameObject.SetActive(false);
+        main_menu_controller menu = Add<main_menu_controller>("Main", canvas.transform);
+        menu.reward = new GameObject("Reward");
+        menu.reward.SetActive(false);
+        FadeController.isClose = true;
         canvas.SetBool("ShowSettings", true);
         Frames(1);
         Assert.True(track.enabled);
@@ -119,8 +123,14 @@ public class MenuTests : EngineTest
         Assert.Equal(1, PrefManager.GetIntPref(PrefManager.SoundEffect));
         Assert.True(GameParametrs.ISEFFECT);
 
-        Escape();
+        // Escape closes the panel when the key comes up, and that press does not quit the game.
+        Input.HoldKey(KeyCode.Escape);
+        Frames(1);
+        Assert.True(canvas.GetBool("ShowSettings"));
+        Input.ReleaseKey(KeyCode.Escape);
+        Frames(1);
         Assert.False(canvas.GetBool("ShowSettings"));
+        Assert.False(EngineHost.QuitRequested);
     }
 
     [Fact]
