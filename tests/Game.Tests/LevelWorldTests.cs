@@ -76,6 +76,8 @@ public class LevelWorldTests : EngineTest
         Assert.True(bar.gameObject.activeSelf);
         Assert.Equal(0.75f, bar.transform.Find("live_cur").localScale.x, 3);
         Assert.True(first.Find("smoke").GetChild(0).gameObject.activeSelf);
+        Assert.True(RunUntil(() => !bar.gameObject.activeSelf, 2.2f));
+        Assert.True(first.gameObject.activeSelf);
 
         bool passedBend = false, onSecondLeg = false;
         Assert.True(RunUntil(() =>
@@ -229,5 +231,33 @@ public class LevelWorldTests : EngineTest
         s.Road.StartLine();
         Frames(2);
         Assert.Single(tank_controller.currentTanks);
+    }
+
+    [Fact]
+    public void J31_PlanesAndShipsTakeTheirLinesAndTanksAlternateRoadVariants()
+    {
+        LevelScene s = new LevelScene(0, 0);
+        GameObject variant = new GameObject("1");
+        variant.transform.SetParent(s.Road.transform.Find("checkpoints/0"));
+        foreach (float x in new[] { -400f, 400f })
+        {
+            Transform w = new GameObject("w").transform;
+            w.SetParent(variant.transform);
+            w.position = new Vector3(x, 300);
+        }
+        Frames(1);
+
+        float[] starts = Enumerable.Range(0, 4).Select(i => level_factory.createEnemy(0, 0, 50, 1.5f, 5, 0).position.x).ToArray();
+        Assert.Equal(new[] { starts[0], starts[1], starts[0], starts[1] }, starts);
+        Assert.Equal(new[] { -500f, -400f }, starts.Take(2).OrderBy(x => x));
+        KillAll();
+
+        Transform plane = level_factory.createEnemy(1, 0, 50, 4, 10, 0);
+        Transform ship = level_factory.createEnemy(2, 0, 50, 4, 10, 0);
+        Assert.Equal((Vector2)LevelScene.AirLine[0], (Vector2)plane.position);
+        Assert.Equal((Vector2)LevelScene.ShipLine[0], (Vector2)ship.position);
+        Assert.Equal(new Vector2(15, -15), (Vector2)(plane.Find("shadow").position - plane.position));
+        Assert.True(RunUntil(() => !plane.gameObject.activeSelf && !ship.gameObject.activeSelf, 3));
+        Assert.Equal("18", s.Live.text);
     }
 }
