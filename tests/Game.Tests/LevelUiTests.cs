@@ -1,0 +1,471 @@
+using System;
+using UnityEngine;
+using UnityEngine.Advertisements;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>Level play, part 3: HUD and controls, menus, autosave, bonus shop, ad offers, tutorial, reward, arena.</summary>
+public class LevelUiTests : EngineTest
+{
+    // ---- scene pieces ------------------------------------------------------------------
+
+    /// <summary>An object built inactive, so its OnEnable waits until the test has wired it.</summary>
+    static T Off<T>(string name, Transform parent = null) where T : Component
+    {
+        GameObject go = new GameObject(name);
+        go.SetActive(false);
+        if (parent != null) go.transform.SetParent(parent);
+        return go.AddComponent<T>();
+    }
+
+    static Text Label(string name, Transform parent) { return Add<Text>(name, parent); }
+
+    static Transform Node(string name, Transform parent = null)
+    {
+        Transform t = new GameObject(name).transform;
+        if (parent != null) t.SetParent(parent);
+        return t;
+    }
+
+    /// <summary>Interface Camera/Canvas/Panel_up with the money, wave and live texts.</summary>
+    static Transform Hud()
+    {
+        Transform panel = Node("Panel_up", Node("Canvas", Node("Interface Camera")));
+        foreach (string n in new[] { "money", "wave", "live" }) Label("Text", Node(n, panel));
+        return panel;
+    }
+
+    static string HudText(string name) { return GameObject.Find("Canvas/Panel_up/" + name + "/Text").GetComponent<Text>().text; }
+
+    static Button[] Buttons() { Button[] b = new Button[6]; for (int i = 0; i < 6; i++) b[i] = Add<Button>("button" + i); return b; }
+
+    static FadeController Fade() { FadeWithClip(out FadeController fade); return fade; }
+
+    static game_menu_interface PauseMenu(FadeController fade)
+    {
+        game_menu_interface m = Off<game_menu_interface>("game_menu");
+        Button[] b = Buttons();
+        m.pause = b[0]; m.play = b[1]; m.acsOn = b[2]; m.acsOff = b[3]; m.settings = b[4]; m.start = b[5];
+        b[2].gameObject.SetActive(false);
+        m.sound = Add<Image>("sound"); m.effect = Add<Image>("effect");
+        m.chooseButtonImage = new Sprite(8, 8); m.baseButtonImage = new Sprite(8, 8);
+        m.fade = fade;
+        m.gameInterface = Add<Animator>("game interface");
+        m.numLivesPromo = 1; m.numMoneyPromo = 2;
+        m.promoLives = Make("promo lives"); m.promoMoney = Make("promo money");
+        return m;
+    }
+
+    // ---- J38 pause menu ------------------------------------------------------------------
+
+    [Fact]
+    public void J38_PauseMenuPausesResumesMutesGivesAdBonusAndRestarts()
+    {
+        Advertisement.Initialize("game");
+        PrefManager.SetPref(PrefManager.UnlockLevel, 1);
+        PrefManager.SetPref(PrefManager.GreatEqualizer, 2f);
+        GameParametrs.DIFFICULT = 1;
+        Hud();
+        interface_controller.life = 10;
+        interface_controller.money = 100;
+        AudioSource track = Add<AudioSource>("Sound Track");
+        game_menu_interface menu = PauseMenu(Fade());
+        Frames();
+
+        menu.gameObject.SetActive(true);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.True(game_menu_interface.isGameMenuActive);
+        Assert.False(menu.play.enabled);
+        Assert.False(menu.gameInterface.GetBool("show"));
+        menu.resumeGame();
+        Assert.False(menu.gameObject.activeSelf);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.True(menu.play.enabled);
+        Assert.False(game_menu_interface.isGameMenuActive);
+
+        menu.gameObject.SetActive(true);
+        menu.muteMusic();
+        menu.muteEffect();
+        Assert.Equal(0, PrefManager.GetIntPref(PrefManager.SoundMusic));
+        Assert.Equal(0, PrefManager.GetIntPref(PrefManager.SoundEffect));
+        Assert.False(track.enabled);
+        Assert.Same(menu.chooseButtonImage, menu.sound.sprite);
+        menu.muteMusic();
+        Assert.Equal(1, PrefManager.GetIntPref(PrefManager.SoundMusic));
+        Assert.True(track.enabled);
+
+        menu.PromoForBonus(0);
+        Frames();
+        Assert.Equal("12", HudText("live"));
+        Assert.Equal(2, interface_controller.earnLifeToBonus);
+        Assert.False(menu.promoLives.activeSelf);
+        menu.PromoForBonus(1);
+        Frames();
+        Assert.Equal("150", HudText("money"));
+        Assert.Equal(50, interface_controller.earnMoneyToBonus);
+        Assert.True(menu.promoMoney.activeSelf);
+        Assert.Equal(2, PrefManager.GetIntPref(PrefManager.NumWatchAD));
+
+        menu.restartGame();
+        Assert.True(RunUntil(() => EngineHost.ActiveScene == "magazine", 3f));
+        Assert.Equal(1f, PrefManager.GetFloatPref(PrefManager.GreatEqualizer));
+    }
+
+    [Fact]
+    public void PauseMenuRestartOnFirstRunClearsTheAutosaveAndExitKeepsTheBalanceWhenLivesAreHigh()
+    {
+        Advertisement.Initialize("game");
+        Advertisement.TestShowResult = ShowResult.Skipped;
+        PrefManager.SetPref(PrefManager.GreatEqualizer, -9.5f);
+        PrefManager.SetPref(PrefManager.AutoSaveIdLevel, 0);
+        PrefManager.SetPref(PrefManager.AutoSaveStageDifficult, 2);
+        GameParametrs.DIFFICULT = 2;
+        Hud();
+        interface_controller.life = 20;
+        interface_controller.startLife = 20;
+        game_menu_interface menu = PauseMenu(Fade());
+        Frames();
+        menu.gameObject.SetActive(true);
+        menu.PromoForBonus(0);
+        Frames();
+        Assert.Equal(20, interface_controller.life);
+        Assert.True(menu.promoLives.activeSelf);
+
+        menu.restartGame();
+        Assert.True(RunUntil(() => EngineHost.ActiveScene == "pre_load_game", 3f));
+        Assert.Equal(-10f, PrefManager.GetFloatPref(PrefManager.GreatEqualizer));
+        Assert.False(PrefManager.HasPref(PrefManager.AutoSaveIdLevel));
+        Assert.False(PrefManager.HasPref(PrefManager.AutoSaveStageDifficult));
+
+        Hud();
+        menu = PauseMenu(Fade());
+        Frames();
+        menu.gameObject.SetActive(true);
+        PrefManager.SetPref(PrefManager.GreatEqualizer, 0f);
+        menu.exitGame();
+        Assert.True(RunUntil(() => EngineHost.ActiveScene == "choose_level_menu", 3f));
+        Assert.Equal(0f, PrefManager.GetFloatPref(PrefManager.GreatEqualizer));
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    // ---- J42 in-game bonus shop ------------------------------------------------------------
+
+    static game_interface Controls()
+    {
+        game_interface g = Off<game_interface>("game_interface");
+        g.play = Make("play"); g.stop = Make("stop");
+        g.acceleration_on = Make("acceleration_on"); g.acceleration_off = Make("acceleration_off");
+        g.play.SetActive(false); g.acceleration_on.SetActive(false);
+        g.game_menu = Make("game_menu"); g.game_menu.SetActive(false);
+        return g;
+    }
+
+    static GameBonusMenuController BonusShop(game_interface controls)
+    {
+        GameBonusMenuController shop = Off<GameBonusMenuController>("Bonus_menu");
+        shop.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(100, 100);
+        shop.cam = Add<Camera>("Camera");
+        shop.gameInterface = controls;
+        shop.magazineMoneyText = Label("coins", shop.transform);
+        Node("Magazine_donate", shop.transform).gameObject.SetActive(false);
+        Node("Magazine_bonus", shop.transform);
+        shop.item = new System.Collections.Generic.List<GameBonusMagazineItem>();
+        for (int i = 0; i < 5; i++)
+        {
+            GameBonusMagazineItem item = Add<GameBonusMagazineItem>("item" + i);
+            item.moneyText = Label("price", item.transform);
+            item.moneyPromoText = Label("promo price", item.transform);
+            if (i < 4) shop.item.Add(item); else shop.itemDonate = new System.Collections.Generic.List<GameBonusMagazineItem> { item };
+        }
+        return shop;
+    }
+
+    static interface_controller Interface(GameBonusMenuController shop)
+    {
+        interface_controller ic = Add<interface_controller>("interface");
+        ic.menu = Make("menu"); ic.winMenu = Make("Win_menu"); ic.loseMenu = Make("Lose_menu");
+        ic.menu.SetActive(false); ic.winMenu.SetActive(false); ic.loseMenu.SetActive(false);
+        ic.bonusMenu = shop;
+        return ic;
+    }
+
+    [Fact]
+    public void J42_BonusShopBuysLivesAndMoneyWithCoinsOrAdsAndOffersDonateWhenShort()
+    {
+        Advertisement.Initialize("game");
+        PrefManager.SetPref(PrefManager.UnlockLevel, 1);
+        PrefManager.SetPref(PrefManager.MagazineMoney, 120);
+        PrefManager.SetPref(PrefManager.stringItemDonate, 6, "ERROR");
+        Hud();
+        interface_controller.life = 10;
+        interface_controller.money = 100;
+        game_interface controls = Controls();
+        GameBonusMenuController shop = BonusShop(controls);
+        Interface(shop);
+        Frames();
+        Assert.Equal("120", shop.magazineMoneyText.text);
+        Assert.Equal("50", shop.item[0].moneyText.text);
+        Assert.Equal("100", shop.item[3].moneyPromoText.text);
+        Assert.Equal("0.99$", shop.itemDonate[0].moneyText.text);
+
+        shop.gameObject.SetActive(true);
+        Assert.True(GameBonusMenuController.isGameBonusMenuActive);
+        Assert.False(GameParametrs.ISPLAY);
+        shop.GetLiveForMoney();
+        Assert.Equal("13", HudText("live"));
+        Assert.Equal(70, PrefManager.GetIntPref(PrefManager.MagazineMoney));
+        Assert.Equal("70", shop.magazineMoneyText.text);
+        Assert.Equal("100", shop.item[0].moneyText.text);
+
+        shop.ShowPromoForMoney();
+        Frames();
+        Assert.Equal("200", HudText("money"));
+        Assert.Equal(100, interface_controller.earnMoneyToBonus);
+        Assert.Equal("70", shop.magazineMoneyText.text);
+        Assert.Equal("100", shop.item[1].moneyPromoText.text);
+        Assert.Equal(1, PrefManager.GetIntPref(PrefManager.NumWatchAD));
+
+        shop.GetMoneyForMoney();
+        Assert.Equal("200", HudText("money"));
+        Assert.Equal(70, PrefManager.GetIntPref(PrefManager.MagazineMoney));
+        Assert.True(shop.transform.Find("Magazine_donate").gameObject.activeSelf);
+        Assert.False(shop.transform.Find("Magazine_bonus").gameObject.activeSelf);
+
+        Input.MouseDown(Vector3.zero);
+        Frames();
+        Assert.False(shop.gameObject.activeSelf);
+        Assert.False(GameBonusMenuController.isGameBonusMenuActive);
+        Assert.True(GameParametrs.ISPLAY);
+    }
+
+    // ---- J43 ad offers in play -------------------------------------------------------------
+
+    static AddMoneyBonusController AddMoneyOffer(Transform panel)
+    {
+        PreLoadSceneController.idLevel = 2;
+        PreLoadSceneController.idStage = 0;
+        PrefManager.SetPref(PrefManager.LevelStageScore, 2, 0, 500);
+        PrefManager.SetPref(PrefManager.LevelStageDiff, 2, 0, 1);
+        PrefManager.SetPref(PrefManager.Difficult, 1);
+        interface_controller.wave = 1;
+        return Add<AddMoneyBonusController>("AddMoneyNow", panel);
+    }
+
+    [Fact]
+    public void J43_AddLifeShowsAt15LivesAndAddMoneyAtWave1AndTheirAdsPay()
+    {
+        Advertisement.Initialize("game");
+        Transform panel = Hud();
+        AddLiveButtonController addLife = Add<AddLiveButtonController>("AddLiveNow", panel);
+        interface_controller.startMoney = 300;
+        interface_controller.money = 40;
+        AddMoneyBonusController addMoney = AddMoneyOffer(panel);
+        Frames();
+        Assert.False(addLife.gameObject.activeSelf);
+        Assert.True(addMoney.gameObject.activeSelf);
+
+        interface_controller.life = 16;
+        interface_controller.setLife();
+        Assert.False(addLife.gameObject.activeSelf);
+        interface_controller.life = 15;
+        interface_controller.setLife();
+        Assert.True(addLife.gameObject.activeSelf);
+        Assert.True(PrefManager.HasPref(PrefManager.AutoSaveIsShowAddLife));
+        addLife.ShowPromo();
+        Frames();
+        Assert.Equal("18", HudText("live"));
+        Assert.Equal(3, interface_controller.earnLifeToBonus);
+        Assert.False(addLife.gameObject.activeSelf);
+        interface_controller.life = 10;
+        interface_controller.setLife();
+        Assert.False(addLife.gameObject.activeSelf);
+
+        addMoney.ShowPromo();
+        Frames();
+        Assert.Equal("190", HudText("money"));
+        Assert.Equal(150, interface_controller.earnMoneyToBonus);
+        Assert.False(addMoney.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void AdOffersStayHiddenWithoutAReadyAdOrAfterAnAdCrash()
+    {
+        Advertisement.Initialize("game");
+        Advertisement.TestNotReady = true;
+        Transform panel = Hud();
+        AddLiveButtonController addLife = Add<AddLiveButtonController>("AddLiveNow", panel);
+        AddMoneyBonusController addMoney = AddMoneyOffer(panel);
+        ExtraBonusController extra = Add<ExtraBonusController>("extra");
+        PromoWinBonus promo = Add<PromoWinBonus>("promo");
+        Frames();
+        interface_controller.life = 5;
+        interface_controller.setLife();
+        Assert.False(addLife.gameObject.activeSelf);
+        Assert.False(addMoney.gameObject.activeSelf);
+        Assert.False(extra.gameObject.activeSelf);
+        Assert.False(promo.gameObject.activeSelf);
+
+        Advertisement.TestNotReady = false;
+        PrefManager.SetPref(PrefManager.IsAfterAdsCrash, 1);
+        extra = Add<ExtraBonusController>("extra");
+        promo.gameObject.SetActive(true);
+        Frames();
+        Assert.False(extra.gameObject.activeSelf);
+        Assert.False(promo.gameObject.activeSelf);
+        PlayerPrefs.DeleteKey(PrefManager.IsAfterAdsCrash);
+        extra = Add<ExtraBonusController>("extra");
+        extra.plus = Label("plus", extra.transform);
+        promo.gameObject.SetActive(true);
+        Frames();
+        Assert.True(extra.gameObject.activeSelf);
+        Assert.True(promo.gameObject.activeSelf);
+        extra.Click();
+        Assert.False(extra.plus.gameObject.activeSelf);
+    }
+
+    // ---- J45 daily reward, J46 arena, J44 tips ---------------------------------------------------
+
+    static string HoursAgo(double hours) { return DateTime.Now.AddHours(-hours).ToString(); }
+
+    static RewardController Reward()
+    {
+        RewardController r = Off<RewardController>("Reward");
+        r.animatorReward = r.gameObject.AddComponent<Animator>();
+        r.animatorReward.AddClip("Close", 0.5f, "OFFPanel");
+        r.daysText = Label("days", r.transform);
+        r.moneyText = Label("money", r.transform);
+        r.bonusDamageText = Label("damage", r.transform);
+        r.maxDays = 4; r.bonusMoney = 5; r.bonusDmg = 2;
+        r.gameObject.SetActive(true);
+        return r;
+    }
+
+    [Fact]
+    public void J45_RewardGivesTheDaysBonusBetween24And48HoursAndCloses()
+    {
+        PrefManager.SetPref(PrefManager.DaysPlay, 2);
+        PrefManager.SetPref(PrefManager.LastDateVisit, HoursAgo(30));
+        RewardController reward = Reward();
+        Frames();
+        Assert.True(reward.gameObject.activeSelf);
+        Assert.Equal("3", reward.daysText.text);
+        Assert.Equal(": +10%", reward.moneyText.text);
+        Assert.Equal(": +4%", reward.bonusDamageText.text);
+        Assert.Equal(10, PrefManager.GetIntPref(PrefManager.RewardBonusMoney));
+        Assert.True((DateTime.Now - Convert.ToDateTime(PrefManager.GetStringPref(PrefManager.LastDateVisit))).TotalMinutes < 1);
+
+        reward.Close();
+        RunFor(1f);
+        Assert.False(reward.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void RewardStreakCapsAtMaxDaysResetsAfter48HoursAndWaitsBefore24()
+    {
+        PrefManager.SetPref(PrefManager.DaysPlay, 6);
+        PrefManager.SetPref(PrefManager.LastDateVisit, HoursAgo(40));
+        RewardController reward = Reward();
+        Frames();
+        Assert.Equal("7", reward.daysText.text);
+        Assert.Equal(15, PrefManager.GetIntPref(PrefManager.RewardBonusMoney));
+
+        PrefManager.SetPref(PrefManager.LastDateVisit, HoursAgo(50));
+        reward = Reward();
+        Frames();
+        Assert.False(reward.gameObject.activeSelf);
+        Assert.Equal(1, PrefManager.GetIntPref(PrefManager.DaysPlay));
+        Assert.Equal(0, PrefManager.GetIntPref(PrefManager.RewardBonusMoney));
+
+        string early = HoursAgo(20);
+        PrefManager.SetPref(PrefManager.LastDateVisit, early);
+        reward = Reward();
+        Frames();
+        Assert.False(reward.gameObject.activeSelf);
+        Assert.Equal(1, PrefManager.GetIntPref(PrefManager.DaysPlay));
+        Assert.Equal(early, PrefManager.GetStringPref(PrefManager.LastDateVisit));
+    }
+
+    static ArenaUIController Arena(FadeController fade)
+    {
+        ArenaUIController a = Off<ArenaUIController>("Arena");
+        a.gameObject.AddComponent<Animator>();
+        a.arenaButton = Make("arena button");
+        a.daysText = Label("Text", Node("days"));
+        a.fade = fade;
+        a.noTouch = Make("no touch");
+        a.gameObject.SetActive(true);
+        return a;
+    }
+
+    [Fact]
+    public void J46_ArenaInvitesTheDayAfterAVisitShowsDaysAndPlayGoesToTheShop()
+    {
+        PrefManager.SetPref(PrefManager.UnlockLevel, 2);
+        PrefManager.SetPref(PrefManager.DaysPlay, 3);
+        PrefManager.SetPref(PrefManager.LastDateVisit, DateTime.Now.AddDays(-1).ToString());
+        PreLoadSceneController.idLevel = 2;
+        ArenaUIController arena = Arena(Fade());
+        Frames();
+        Assert.True(arena.gameObject.activeSelf);
+        Assert.True(arena.arenaButton.activeSelf);
+        Assert.True(ArenaUIController.ARENAUIOPEN);
+        Assert.Equal("3", arena.daysText.text);
+        arena.Show();
+        Assert.True(arena.GetComponent<Animator>().GetBool("Show"));
+
+        arena.PlayArena();
+        Assert.True(RunUntil(() => EngineHost.ActiveScene == "magazine", 3f));
+        Assert.Equal(-1, PreLoadSceneController.idLevel);
+        Assert.Equal(0, PrefManager.GetIntPref(PrefManager.IsArenaLoseToday));
+    }
+
+    [Fact]
+    public void ArenaHidesOnTheSameDayAndResetsDaysAfterAMissedDay()
+    {
+        PrefManager.SetPref(PrefManager.UnlockLevel, 1);
+        PrefManager.SetPref(PrefManager.UnlockStage, 1);
+        PrefManager.SetPref(PrefManager.DaysPlay, 3);
+        PrefManager.SetPref(PrefManager.LastDateVisit, DateTime.Now.ToString());
+        ArenaUIController arena = Arena(Fade());
+        Frames();
+        Assert.False(arena.gameObject.activeSelf);
+        Assert.False(arena.arenaButton.activeSelf);
+        Assert.False(ArenaUIController.ARENAUIOPEN);
+
+        PrefManager.SetPref(PrefManager.LastDateVisit, DateTime.Now.AddDays(-3).ToString());
+        arena = Arena(Fade());
+        Frames();
+        Assert.True(arena.gameObject.activeSelf);
+        Assert.Equal(0, PrefManager.GetIntPref(PrefManager.DaysPlay));
+        Assert.False(arena.daysText.transform.parent.gameObject.activeSelf);
+        arena.Close();
+        Assert.False(ArenaUIController.ARENAUIOPEN);
+        Assert.Equal(1, PrefManager.GetIntPref(PrefManager.IsSkipReward));
+    }
+
+    [Fact]
+    public void J44_AdviceManagerShowsTheNextTipEachLoad()
+    {
+        for (int load = 0; load < 4; load++)
+        {
+            AdviceManager advice = Add<AdviceManager>("Advice");
+            advice.adviceImage = new System.Collections.Generic.List<GameObject>();
+            advice.adviceText = new System.Collections.Generic.List<GameObject>();
+            for (int i = 0; i < 3; i++)
+            {
+                advice.adviceImage.Add(Node("image" + i, advice.transform).gameObject);
+                advice.adviceText.Add(Node("text" + i, advice.transform).gameObject);
+                advice.adviceImage[i].SetActive(false);
+                advice.adviceText[i].SetActive(false);
+            }
+            Frames();
+            Assert.Equal(load % 3, PrefManager.GetIntPref(PrefManager.CurAdvice));
+            Assert.True(advice.transform.Find("text" + load % 3).gameObject.activeSelf);
+            Assert.Single(advice.adviceImage);
+            Assert.Equal("image" + load % 3, advice.adviceImage[0].name);
+            Assert.Null(advice.transform.Find("image" + (load + 1) % 3));
+            UnityEngine.SceneManagement.SceneManager.LoadScene("pre_load_game");
+            Frames();
+        }
+    }
+}
