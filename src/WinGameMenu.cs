@@ -353,7 +353,7 @@ public class WinGameMenu : MonoBehaviour
         float prevLevel = level_loader.XPtoLevelUP * currentLevel;
         float nextLevel = level_loader.XPtoLevelUP * (currentLevel + 1);
 
-        float relationNow = Mathf.Abs(nextLevel - currentXP) / level_loader.XPtoLevelUP;;
+        float relationNow = Mathf.Abs(prevLevel - currentXP) / level_loader.XPtoLevelUP;;
 
         float diff = GameParametrs.DIFFICULT;
 

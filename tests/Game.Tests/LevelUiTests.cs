@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.UI;
@@ -175,7 +176,8 @@ public class LevelUiTests : EngineTest
             GameBonusMagazineItem item = Add<GameBonusMagazineItem>("item" + i);
             item.moneyText = Label("price", item.transform);
             item.moneyPromoText = Label("promo price", item.transform);
-            if (i < 4) shop.item.Add(item); else shop.itemDonate = new System.Collections.Generic.List<GameBonusMagazineItem> { item };
+            if (i < 4) shop.item.Add(item); else item.gameObject.AddComponent<RectTransform>();
+            if (i == 4) shop.itemDonate = new System.Collections.Generic.List<GameBonusMagazineItem> { item };
         }
         return shop;
     }
@@ -467,5 +469,204 @@ public class LevelUiTests : EngineTest
             UnityEngine.SceneManagement.SceneManager.LoadScene("pre_load_game");
             Frames();
         }
+    }
+
+    // ---- the loaded level ------------------------------------------------------------------
+
+    /// <summary>A loaded stage with the HUD scripts: interface_controller, game_interface, pause menu, bonus shop.</summary>
+    class Play
+    {
+        public LevelScene Scene;
+        public interface_controller Hud;
+        public game_interface Controls;
+        public game_menu_interface Menu;
+        public GameBonusMenuController Shop;
+    }
+
+    static Play Level(int idLevel, int idStage, bool arena = false)
+    {
+        Play p = new Play();
+        p.Scene = new LevelScene(idLevel, idStage, arena);
+        p.Menu = PauseMenu(p.Scene.Fade);
+        p.Controls = Controls();
+        p.Controls.road = p.Scene.Road.gameObject;
+        p.Controls.game_menu = p.Menu.gameObject;
+        p.Shop = BonusShop(p.Controls);
+        p.Hud = Interface(p.Shop);
+        p.Hud.menu = p.Menu.gameObject; p.Hud.winMenu = p.Scene.WinMenu; p.Hud.loseMenu = p.Scene.LoseMenu;
+        p.Controls.gameObject.SetActive(true);
+        p.Scene.Win.bonusMoneyText.gameObject.SetActive(false);
+        Frames(2);
+        return p;
+    }
+
+    static int Tanks() { return level_factory.tanks.Cast<Transform>().Sum(t => t.Cast<Transform>().Count(e => e.gameObject.activeSelf)); }
+
+    static Vector3 Screen(LevelScene s, Vector3 world) { return s.MainCamera.GetComponent<Camera>().WorldToScreenPoint(world); }
+
+    /// <summary>The player drags tower 0 from its button to a world point and lets go.</summary>
+    static void PlaceTower(LevelScene s, Vector3 world)
+    {
+        s.TowerButtons[0].transform.position = new Vector3(-560, -300);
+        Input.MouseDown(Screen(s, s.TowerButtons[0].transform.position));
+        Frames();
+        Input.MouseMove(Screen(s, world));
+        RunFor(0.3f);
+        Input.MouseUp(Screen(s, world));
+        Frames();
+    }
+
+    static void Touch(float x, float y, TouchPhase phase) { Input.SetTouches(new Touch { position = new Vector2(x, y), phase = phase }); Frames(); }
+
+    [Fact]
+    public void J37_HudFollowsPlayAndControlsPauseSpeedStartWavesMenuAndCameraDrag()
+    {
+        PrefManager.SetPref(PrefManager.UnlockLevel, 1);
+        GameParametrs.DIFFICULT = 1;
+        Play p = Level(0, 0);
+        LevelScene s = p.Scene;
+        Assert.Equal("250", s.Money.text);
+        Assert.Equal("1/8", s.Wave.text);
+        Assert.Equal("20", s.Live.text);
+        RunFor(5f);
+        Assert.Equal(0, Tanks());
+
+        p.Controls.pauseGame();
+        Assert.True(p.Controls.play.activeSelf);
+        Assert.False(p.Controls.stop.activeSelf);
+        p.Controls.startLines();
+        RunFor(5f);
+        Assert.Equal(0, Tanks());
+        p.Controls.playGame();
+        Assert.False(p.Controls.play.activeSelf);
+        Assert.True(RunUntil(() => Tanks() > 0, 5f));
+
+        p.Controls.acselGame();
+        Assert.Equal(2f, Time.timeScale);
+        Assert.True(p.Controls.acceleration_on.activeSelf);
+        Assert.True(RunUntil(() => s.Wave.text == "2/8" && s.Live.text == "18", 30f));
+        p.Controls.acselGame();
+        Assert.Equal(1f, Time.timeScale);
+
+        Input.PressKey(KeyCode.Escape);
+        Frames();
+        Assert.True(p.Menu.gameObject.activeSelf);
+        Assert.Equal(0f, Time.timeScale);
+        p.Menu.resumeGame();
+
+        Vector3 start = s.MainCamera.transform.position;
+        Touch(640, 360, TouchPhase.Began);
+        for (int i = 0; i < 10; i++) Touch(840, 260, TouchPhase.Moved);
+        Vector3 moved = s.MainCamera.transform.position;
+        Assert.Equal(start.x - 200, moved.x, 1);
+        Assert.Equal(start.y + 100, moved.y, 1);
+        for (int i = 0; i < 10; i++) Touch(1280, 0, TouchPhase.Moved);
+        Assert.Equal(1000 - 360 * 1280f / 720, -s.MainCamera.transform.position.x, 1);
+        Assert.Equal(600 - 360, s.MainCamera.transform.position.y, 1);
+    }
+
+    // ---- J39 win ------------------------------------------------------------------------------
+
+    [Fact]
+    public void J39_CampaignWinSavesXpCoinsScoreUnlockTowersAndTheBarEndsAtTheSavedXp()
+    {
+        Advertisement.Initialize("game");
+        PrefManager.SetPref(PrefManager.UnlockLevel, 0);
+        PrefManager.SetPref(PrefManager.UnlockStage, 0);
+        PrefManager.SetPref(PrefManager.MagazineExpirience, 100f);
+        PrefManager.SetPref(PrefManager.MagazineExpirienceLevel, 1);
+        PrefManager.SetPref(PrefManager.MagazineMoney, 40);
+        GameParametrs.DIFFICULT = 2;
+        Play p = Level(0, 1);
+        LevelScene s = p.Scene;
+        PlaceTower(s, new Vector3(0, 100));
+        PrefManager.SetPref(PrefManager.AutoSaveIdLevel, 0);
+        p.Controls.startLines();
+        Assert.True(RunUntil(() => s.WinMenu.activeSelf, 60f));
+        Assert.True(s.Win.progressBarImage.fillAmount < 0.1f);
+        RunFor(2f);
+
+        int coins = PrefManager.GetIntPref(PrefManager.MagazineMoney) - 40;
+        Assert.True(coins > 0);
+        Assert.Equal(coins.ToString(), s.Win.moneyText.text);
+        Assert.Equal(coins, PrefManager.GetIntPref(PrefManager.TotalMoney));
+        Assert.Equal(s.Win.scoreText.text, PrefManager.GetIntPref(PrefManager.LevelStageScore, 0, 1).ToString());
+        Assert.Equal(interface_controller.life, PrefManager.GetIntPref(PrefManager.LevelStageLifes, 0, 1));
+        Assert.Equal(2, PrefManager.GetIntPref(PrefManager.LevelStageDiff, 0, 1));
+        Assert.Equal(0, PrefManager.GetIntPref(PrefManager.UnlockLevel));
+        Assert.Equal(1, PrefManager.GetIntPref(PrefManager.UnlockStage));
+        Assert.Equal(1, PrefManager.GetIntPref(PrefManager.TowerNumAfterStage, 0, 1));
+        Assert.Equal(100f, PrefManager.GetFloatPref(PrefManager.TowerYAfterStage, 0, 1, 0), 3);
+        Assert.False(PrefManager.HasPref(PrefManager.AutoSaveIdLevel));
+
+        float xp = PrefManager.GetFloatPref(PrefManager.MagazineExpirience);
+        Assert.Equal(((int)(xp - 100)).ToString(), s.Win.xpText.text);
+        Assert.Equal(1, PrefManager.GetIntPref(PrefManager.MagazineExpirienceLevel));
+        Assert.Equal("1xp", s.Win.levelNowText.text);
+        Assert.Equal((xp - 100) / 100, s.Win.progressBarImage.fillAmount, 3);
+        Assert.Equal((float)interface_controller.life / 20, s.Win.bronzeStars.fillAmount, 3);
+
+        s.Win.PromoBonus();
+        Frames();
+        s.Win.PromoBonus();
+        Frames();
+        int bonus = (int)(coins * 0.1f + 0.5f);
+        Assert.Equal(40 + coins + bonus, PrefManager.GetIntPref(PrefManager.MagazineMoney));
+        Assert.Equal(" + " + bonus, s.Win.bonusMoneyText.text);
+        s.Win.CallChooseMenu();
+        Assert.True(RunUntil(() => EngineHost.ActiveScene == "choose_level_menu", 3f));
+    }
+
+    static void NextScene() { UnityEngine.SceneManagement.SceneManager.LoadScene("pre_load_game"); Frames(); }
+
+    [Fact]
+    public void WinReplayGivesAThirdOfXpAndCoinsOrXpLess20PercentOverTheBestScore()
+    {
+        GameParametrs.DIFFICULT = 1;
+        PrefManager.SetPref(PrefManager.MagazineExpirience, 0f);
+        LevelScene s = Level(1, 1).Scene;
+        s.Win.Win();
+        float xp = PrefManager.GetFloatPref(PrefManager.MagazineExpirience);
+        int coins = PrefManager.GetIntPref(PrefManager.MagazineMoney);
+        Assert.Equal(1, PrefManager.GetIntPref(PrefManager.UnlockLevel));
+        Assert.Equal(1, PrefManager.GetIntPref(PrefManager.UnlockStage));
+
+        PrefManager.SetPref(PrefManager.UnlockLevel, 5);
+        s.Win.Win();
+        Assert.Equal(xp + xp / 3, PrefManager.GetFloatPref(PrefManager.MagazineExpirience), 2);
+        Assert.Equal(coins + coins / 3, PrefManager.GetIntPref(PrefManager.MagazineMoney));
+        Assert.Equal(5, PrefManager.GetIntPref(PrefManager.UnlockLevel));
+
+        PrefManager.SetPref(PrefManager.LevelStageScore, 1, 1, 1);
+        s.Win.Win();
+        Assert.Equal(xp + xp / 3 + xp * 0.8f, PrefManager.GetFloatPref(PrefManager.MagazineExpirience), 2);
+        Assert.NotEqual(1, PrefManager.GetIntPref(PrefManager.LevelStageScore, 1, 1));
+    }
+
+    [Fact]
+    public void BonusRoundAndArenaWinsGiveTheirRewards()
+    {
+        GameParametrs.DIFFICULT = 1;
+        LevelScene s = Level(0, -1).Scene;
+        interface_controller.life = 10;
+        s.Win.Win();
+        Assert.Equal(250, PrefManager.GetIntPref(PrefManager.MagazineMoney));
+        Assert.Equal("+250", s.Win.text_money.text);
+        Assert.True(s.Win.text_money.transform.parent.gameObject.activeSelf);
+        Assert.Equal(10, PrefManager.GetIntPref(PrefManager.LevelStageLifes, 0, -1));
+
+        NextScene();
+        PrefManager.SetPref(PrefManager.MagazineExpirienceLevel, 2);
+        s = Level(-1, 0, true).Scene;
+        s.Win.Win();
+        Assert.Equal(3, PrefManager.GetIntPref(PrefManager.MagazineExpirienceLevel));
+        Assert.Equal(300.01f, PrefManager.GetFloatPref(PrefManager.MagazineExpirience), 2);
+        Assert.Equal("+1", s.Win.text_xp.text);
+        Assert.Equal(1, PrefManager.GetIntPref(PrefManager.DaysPlay));
+        s.Win.Win();
+        Assert.Equal(2, PrefManager.GetIntPref(PrefManager.DaysPlay));
+        // day 1: one of damage +4, speed +4, coins +350, one XP level
+        Assert.Equal(1, new[] { PrefManager.GetIntPref(PrefManager.BonusDamage) == 4, PrefManager.GetIntPref(PrefManager.BonusAS) == 4,
+            PrefManager.GetIntPref(PrefManager.MagazineMoney) == 250 + 350, PrefManager.GetIntPref(PrefManager.MagazineExpirienceLevel) == 4 }.Count(b => b));
     }
 }
