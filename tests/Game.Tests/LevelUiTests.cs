@@ -483,7 +483,7 @@ public class LevelUiTests : EngineTest
         public GameBonusMenuController Shop;
     }
 
-    static Play Level(int idLevel, int idStage, bool arena = false)
+    static Play Level(int idLevel, int idStage, bool arena = false, Action<Play> setup = null)
     {
         Play p = new Play();
         p.Scene = new LevelScene(idLevel, idStage, arena);
@@ -496,6 +496,7 @@ public class LevelUiTests : EngineTest
         p.Hud.menu = p.Menu.gameObject; p.Hud.winMenu = p.Scene.WinMenu; p.Hud.loseMenu = p.Scene.LoseMenu;
         p.Controls.gameObject.SetActive(true);
         p.Scene.Win.bonusMoneyText.gameObject.SetActive(false);
+        if (setup != null) setup(p);
         Frames(2);
         return p;
     }
@@ -668,5 +669,166 @@ public class LevelUiTests : EngineTest
         // day 1: one of damage +4, speed +4, coins +350, one XP level
         Assert.Equal(1, new[] { PrefManager.GetIntPref(PrefManager.BonusDamage) == 4, PrefManager.GetIntPref(PrefManager.BonusAS) == 4,
             PrefManager.GetIntPref(PrefManager.MagazineMoney) == 250 + 350, PrefManager.GetIntPref(PrefManager.MagazineExpirienceLevel) == 4 }.Count(b => b));
+    }
+
+    // ---- J40 lose, J41 autosave --------------------------------------------------------------
+
+    [Fact]
+    public void J40_LosingOffersASecondLifeByAdOnceThenRestartGoesToTheShop()
+    {
+        Advertisement.Initialize("game");
+        PrefManager.SetPref(PrefManager.UnlockLevel, 1);
+        PrefManager.SetPref(PrefManager.GreatEqualizer, 0f);
+        GameParametrs.DIFFICULT = 1;
+        Play p = Level(0, 0);
+        LevelScene s = p.Scene;
+        interface_controller.life = 2;
+        p.Controls.startLines();
+        Assert.True(RunUntil(() => s.LoseMenu.activeSelf, 60f));
+        Assert.Equal("0", s.Live.text);
+        Assert.True(s.Lose.promoGameObject.activeSelf);
+        Assert.False(s.Lose.noPromoGameObject.activeSelf);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Equal(-2f, PrefManager.GetFloatPref(PrefManager.GreatEqualizer));
+
+        s.Lose.GetSecondLive();
+        Frames();
+        Assert.Equal("5", s.Live.text);
+        Assert.False(s.LoseMenu.activeSelf);
+        Assert.True(s.Play.gameObject.activeSelf);
+        Assert.Equal(1, PrefManager.GetIntPref(PrefManager.AutoSaveIsShowAddLifeLose));
+        p.Controls.playGame();
+        Assert.True(RunUntil(() => s.LoseMenu.activeSelf, 60f));
+        Assert.False(s.Lose.promoGameObject.activeSelf);
+        Assert.True(s.Lose.noPromoGameObject.activeSelf);
+
+        s.Lose.Restart();
+        Assert.True(RunUntil(() => EngineHost.ActiveScene == "magazine", 3f));
+        Assert.True(PrefManager.HasPref(PrefManager.AutoSaveIsShowAddLifeLose));
+    }
+
+    [Fact]
+    public void LoseWithoutAdOrUnlockRestartsThroughPreloadAndTheArenaAllowsOneRestartADay()
+    {
+        LevelScene s = Level(0, 0).Scene;
+        PrefManager.SetPref(PrefManager.AutoSaveIdLevel, 0);
+        s.LoseMenu.SetActive(true);
+        Assert.False(s.Lose.promoGameObject.activeSelf);
+        Assert.True(s.Lose.noPromoGameObject.activeSelf);
+        s.Lose.Restart();
+        Assert.True(RunUntil(() => EngineHost.ActiveScene == "pre_load_game", 3f));
+        Assert.False(PrefManager.HasPref(PrefManager.AutoSaveIdLevel));
+
+        PrefManager.SetPref(PrefManager.DaysPlay, 4);
+        s = Level(-1, 0, true).Scene;
+        s.LoseMenu.SetActive(true);
+        Assert.Equal("4", s.Lose.daysText.text);
+        Assert.True(s.Lose.restartButton.activeSelf);
+        Assert.False(s.Lose.exitButton.activeSelf);
+        s.LoseMenu.SetActive(false);
+        s.LoseMenu.SetActive(true);
+        Assert.Equal(0, PrefManager.GetIntPref(PrefManager.DaysPlay));
+        Assert.False(s.Lose.restartButton.activeSelf);
+        Assert.True(s.Lose.exitButton.activeSelf);
+        s.Lose.ArenaExit();
+        Assert.True(RunUntil(() => EngineHost.ActiveScene == "choose_level_menu", 3f));
+    }
+
+    [Fact]
+    public void J41_AutosaveAtWave5BringsBackWaveMoneyLivesAndTowersThroughLoadAutoSave()
+    {
+        PrefManager.SetPref(PrefManager.UnlockLevel, 1);
+        GameParametrs.DIFFICULT = 1;
+        Play p = Level(0, 0);
+        LevelScene s = p.Scene;
+        AutoSaveButtonController resume = Off<AutoSaveButtonController>("Autosave", p.Menu.transform);
+        resume.fade = s.Fade;
+        PlaceTower(s, new Vector3(0, 100));
+        Assert.Equal("150", s.Money.text);
+        p.Controls.startLines();
+        Assert.True(RunUntil(() => PrefManager.HasPref(PrefManager.AutoSaveIdLevel), 120f));
+        Assert.Equal("5/8", s.Wave.text);
+        string money = s.Money.text, lives = s.Live.text;
+
+        Input.PressKey(KeyCode.Escape);
+        Frames();
+        Assert.True(resume.gameObject.activeSelf);
+        resume.LoadAutoSave();
+        Assert.True(RunUntil(() => EngineHost.ActiveScene == "pre_load_game", 3f));
+        interface_controller.spendMoney = 0;
+        p = Level(0, 0);
+        s = p.Scene;
+        Assert.Equal("5/8", s.Wave.text);
+        Assert.Equal(money, s.Money.text);
+        Assert.Equal(lives, s.Live.text);
+        Assert.Equal(100, interface_controller.spendMoney);
+        Transform tower = level_factory.towers.GetChild(0).GetChild(0).Cast<Transform>().Single(t => t.gameObject.activeSelf);
+        Assert.Equal(100f, tower.position.y, 2);
+        p.Controls.startLines();
+        Assert.True(RunUntil(() => s.Wave.text == "6/8", 60f));
+    }
+
+    // ---- J44 tutorial ----------------------------------------------------------------------------
+
+    [Fact]
+    public void J44_FirstRunShowsTheLessonAndHandAndMarksHintsAsATowerIsPlacedOpenedAndUpgraded()
+    {
+        GameParametrs.DIFFICULT = 1;
+        PrefManager.SetPref(PrefManager.UnlockTowerID, 1);
+        LessonInstallController lesson = null;
+        Transform hints = null;
+        Play p = Level(0, 0, false, q =>
+        {
+            GameObject panel = new GameObject("Panel_lesson_install");
+            panel.SetActive(false);
+            panel.AddComponent<RectTransform>();
+            panel.transform.SetParent(q.Scene.UiCanvas.transform);
+            lesson = panel.AddComponent<LessonInstallController>();
+            lesson.interfaceCamera = q.Scene.InterfaceCamera.GetComponent<Camera>();
+            lesson.hand = Node("hand", panel.transform).gameObject.AddComponent<RectTransform>();
+            lesson.road = q.Scene.Road;
+            lesson.loader = q.Scene.Loader;
+            q.Scene.Road.lesson = panel;
+            hints = Node("Panel_Lesson", q.Scene.PanelUp.transform);
+            for (int i = 0; i < 14; i++) Node("hint" + i, hints).gameObject.SetActive(false);
+            foreach (System.Reflection.FieldInfo f in typeof(tower_menu).GetFields())
+                if (f.GetValue(q.Scene.TowerMenu) == null && (typeof(Graphic).IsAssignableFrom(f.FieldType) || f.FieldType == typeof(Button)))
+                {
+                    GameObject go = Node("menu " + f.Name, q.Scene.TowerMenuObject.transform).gameObject;
+                    if (f.FieldType == typeof(Button)) go.AddComponent<Image>();
+                    f.SetValue(q.Scene.TowerMenu, go.AddComponent(f.FieldType));
+                }
+        });
+        LevelScene s = p.Scene;
+        Frames();
+        Assert.True(lesson.gameObject.activeSelf);
+        Assert.True(lesson.hand.gameObject.activeSelf);
+        Assert.True(LessonInstallController.ISLESSONSHOWNOW);
+        Assert.True(s.TowerButtons[0].ico.activeSelf);
+        Assert.True(s.TowerButtons[1].close.activeSelf);
+        RunFor(3f);
+        Assert.Equal(0, Tanks());
+
+        PlaceTower(s, new Vector3(0, 100));
+        Frames();
+        Assert.True(PrefManager.HasPref(PrefManager.IsShowAdviceOpenMenuTowerGameScene));
+        Assert.True(hints.GetChild(10).gameObject.activeSelf);
+        Assert.False(lesson.gameObject.activeSelf);
+        Assert.False(LessonInstallController.ISLESSONSHOWNOW);
+        Assert.True(s.TowerButtons[0].close.activeSelf);
+
+        Input.MouseDown(Screen(s, new Vector3(0, 100)));
+        Frames();
+        Assert.True(hints.GetChild(11).gameObject.activeSelf);
+        Assert.False(hints.GetChild(10).gameObject.activeSelf);
+        Assert.True(s.TowerMenuObject.GetComponent<Animator>().GetBool("show"));
+
+        s.TowerMenu.updateTower();
+        Assert.True(PrefManager.HasPref(PrefManager.IsShowAdviceDescMenuTowerGameScene));
+        Assert.True(PrefManager.HasPref(PrefManager.IsShowAdviceStartWarGameScene));
+        Assert.True(hints.GetChild(13).gameObject.activeSelf);
+        Assert.False(s.TowerMenuObject.GetComponent<Animator>().GetBool("show"));
+        Assert.True(GameParametrs.ISPLAY);
+        Assert.True(s.TowerButtons[0].ico.activeSelf && s.TowerButtons[1].ico.activeSelf);
     }
 }
