@@ -446,7 +446,7 @@ public class LevelUiTests : EngineTest
     }
 
     [Fact]
-    public void J44_AdviceManagerShowsTheNextTipEachLoad()
+    public void AdviceManagerShowsTheNextTipEachLoad()
     {
         for (int load = 0; load < 4; load++)
         {
