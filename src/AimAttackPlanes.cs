@@ -62,8 +62,9 @@ public class AimAttackPlanes : MonoBehaviour
             tempUrons += PrefManager.GetFloatPref(PrefManager.PlaneDamageBonus, 0);
         }
 
-        // The two bonuses add together before scaling. For example, 0.1 and 0.2 give damage × 1.3.
-        damage = level_loader.planeParametrs[idPlane].damage * (1 + tempUrons);
+        // The two bonuses are percents that add together before scaling. For example, 10 and 20
+        // give damage × 1.3.
+        damage = level_loader.planeParametrs[idPlane].damage * (1 + tempUrons / 100);
 
         if (PrefManager.HasPref(PrefManager.PlaneBonus, 0, idPlane))
         {

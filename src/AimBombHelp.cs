@@ -57,9 +57,9 @@ using Random = UnityEngine.Random;
                 tempUrons += PrefManager.GetFloatPref(PrefManager.RocketDamageBonus, 0);
             }
 
-            // The shared PlayerBonus and RocketDamageBonus fractions add together. For example,
-            // 0.1 and 0.3 make damage × 1.4.
-            damage = level_loader.bombHelpParametrs[idBomb].damage * (1 + tempUrons);
+            // The shared PlayerBonus and RocketDamageBonus percents add together. For example,
+            // 10 and 30 make damage × 1.4.
+            damage = level_loader.bombHelpParametrs[idBomb].damage * (1 + tempUrons / 100);
 
             if (PrefManager.HasPref(PrefManager.RocketBonus, 0, idBomb))
             {
