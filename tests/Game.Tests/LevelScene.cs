@@ -105,6 +105,7 @@ public class LevelScene
         TowerMenuObject.AddComponent<Animator>();
         TowerMenu = TowerMenuObject.AddComponent<tower_menu>();
         TowerMenu.cam = MainCamera.GetComponent<Camera>();
+        WireTowerMenu();
 
         // Start order (§2.1): factory, loader, road, camera.
         Factory = new GameObject("level_factory").AddComponent<level_factory>();
@@ -163,6 +164,26 @@ public class LevelScene
         Lose.daysText = Ui<Text>("days", LoseMenu);
         Lose.exitButton = Child("exit", LoseMenu, false);
         Lose.restartButton = Child("restart", LoseMenu);
+    }
+
+    /// <summary>tower_menu's texts, bars and XP buttons (Button with its Image), and its collider on
+    /// the right of the view (a click elsewhere closes the menu).</summary>
+    void WireTowerMenu()
+    {
+        tower_menu m = TowerMenu;
+        TowerMenuObject.AddComponent<BoxCollider2D>().size = new Vector2(300, 700);
+        TowerMenuObject.transform.position = new Vector3(480, 0);
+        m.updatePrice = Ui<Text>("updatePrice", TowerMenuObject); m.deletePrice = Ui<Text>("deletePrice", TowerMenuObject);
+        m.towerName = Ui<Text>("name", TowerMenuObject);
+        m.levelXpDamageText = Ui<Text>("xpDamageText", TowerMenuObject); m.levelXpSpeedText = Ui<Text>("xpSpeedText", TowerMenuObject);
+        m.level = Ui<Image>("levelBar", TowerMenuObject); m.damage = Ui<Image>("damage", TowerMenuObject);
+        m.speed = Ui<Image>("speed", TowerMenuObject); m.levelUpdate = Ui<Image>("levelUpdate", TowerMenuObject);
+        m.damageUpdate = Ui<Image>("damageUpdate", TowerMenuObject); m.speedUpdate = Ui<Image>("speedUpdate", TowerMenuObject);
+        m.damageXp = Ui<Image>("damageXp", TowerMenuObject); m.speedXp = Ui<Image>("speedXp", TowerMenuObject);
+        m.callDamage = Ui<Image>("callDamage", TowerMenuObject); m.callSpeed = Ui<Image>("callSpeed", TowerMenuObject);
+        m.levelXpDamageOffButton = Ui<Image>("xpDamageOff", TowerMenuObject); m.levelXpSpeedOffButton = Ui<Image>("xpSpeedOff", TowerMenuObject);
+        m.levelXpDamageButton = Ui<Button>("xpDamage", TowerMenuObject); m.levelXpDamageButton.gameObject.AddComponent<Image>();
+        m.levelXpSpeedButton = Ui<Button>("xpSpeed", TowerMenuObject); m.levelXpSpeedButton.gameObject.AddComponent<Image>();
     }
 
     /// <summary>A gun button as button_gun_script expects it: collider, price Text, icon, close, reload

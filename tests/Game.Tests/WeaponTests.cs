@@ -52,6 +52,28 @@ public class WeaponTests : EngineTest
 
     static Transform[] Towers(int type, int level = 0) { return Active(level_factory.towers.GetChild(type).GetChild(level)); }
 
+    /// <summary>A tower built as a drop or a restore builds it (table stats, saved stars).</summary>
+    static tower_controller Build(int type, Vector3 pos, float angle = 0, int stars = 0, int level = 0)
+    {
+        gun_parametrs p = level_loader.towerParametrs[type][level];
+        return level_factory.createTower(type, level, Quaternion.Euler(0, 0, angle), pos, p.radius, p.damage, p.vFire,
+            p.vBullet, p.price, stars, 0, 0, 0).GetComponent<tower_controller>();
+    }
+
+    /// <summary>A tank (kind 0) or ship (kind 2) put at a point; speed 0 keeps it there.</summary>
+    static Transform Enemy(int kind, Vector3 pos, float lives = 1000, float speed = 0)
+    {
+        Transform e = level_factory.createEnemy(kind, 0, lives, speed, 10, 0);
+        e.position = pos;
+        return e;
+    }
+
+    /// <summary>The enemy's health bar: the share of life left (1 until the first hit).</summary>
+    static float Hp(Transform e)
+    {
+        return e.GetComponent<enemies_controller>().lifeLine_controller.transform.Find("live_cur").localScale.x;
+    }
+
     [Fact]
     public void J32_DraggingATowerButtonToAFreePointBuildsItThereForItsPrice()
     {
@@ -137,5 +159,181 @@ public class WeaponTests : EngineTest
         Input.MouseDown(Scr(s.PlaneButton.transform.position));
         Frames(1);
         Assert.NotNull(ActiveIcon(s.AimAirIco));
+    }
+
+    [Fact]
+    public void J33_RocketTowerHitsOnlyTheEnemyInItsRadiusAndEarnsAStar()
+    {
+        Level();
+        Transform far = Enemy(0, new Vector3(-250, 0));
+        tower_controller tower = Build(0, Vector3.zero);
+        RunFor(1f);
+        Assert.Empty(Active(level_factory.rockets.GetChild(1)));
+
+        Transform near = Enemy(0, new Vector3(150, 0));
+        Assert.True(RunUntil(() => Active(level_factory.rockets.GetChild(1)).Length > 0, 1f));
+        Transform rocket = Active(level_factory.rockets.GetChild(1))[0];
+        Assert.Equal(1f, Hp(near));
+        Assert.True(RunUntil(() => Hp(near) < 1f, 1f));
+        Assert.True(tower.towerInterface.expirienceImage.fillAmount > 0);
+        Assert.True(Vector2.Distance(rocket.position, near.position) < 30);
+        Assert.Equal(1f - 20 / 2.3f / 1000, Hp(near), 4);
+        Assert.False(tower.towerInterface.starsBronzeImage.gameObject.activeSelf);
+
+        RunFor(5f);
+        Assert.True(tower.towerInterface.starsBronzeImage.gameObject.activeSelf);
+        Assert.Equal(0.25f, tower.towerInterface.starsBronzeImage.fillAmount);
+        Assert.True(tower.transform.Find("Area XP Level Up(Clone)").gameObject.activeSelf);
+        Assert.Equal(1f, Hp(far));
+    }
+
+    [Fact]
+    public void J33_FrostTowerSlowsTheEnemyInItsRadiusOnly()
+    {
+        Level();
+        Transform slowed = Enemy(0, new Vector3(-60, 0), speed: 1);
+        Transform free = Enemy(0, new Vector3(-450, 0), speed: 1);
+        Build(2, new Vector3(0, -100), 121);
+        RunFor(1.5f);
+        Assert.Equal(150, free.position.x + 450, 0);
+        Assert.True(slowed.position.x + 60 < 145, "moved " + (slowed.position.x + 60));
+    }
+
+    [Fact]
+    public void J33_FlameTowerBurnsEveryEnemyInItsConeAndNothingElse()
+    {
+        Level();
+        Transform[] cone = { Enemy(0, new Vector3(80, 0)), Enemy(2, new Vector3(130, 10)) };
+        Transform[] spared = { Enemy(0, new Vector3(0, -120)), Enemy(0, new Vector3(-300, 0)) };
+        Build(3, Vector3.zero);
+        RunFor(1f);
+        Assert.All(cone, e => Assert.True(Hp(e) < 0.9f));
+        Assert.All(spared, e => Assert.Equal(1f, Hp(e)));
+    }
+
+    [Fact]
+    public void J33_LightningBeamChainsFromItsTargetToASecondEnemy()
+    {
+        Level();
+        Transform target = Enemy(0, new Vector3(150, 0));
+        Transform chained = Enemy(2, new Vector3(270, 0));
+        Transform far = Enemy(0, new Vector3(-400, 0));
+        Build(4, Vector3.zero);
+        RunFor(2f);
+        Assert.True(Hp(target) < 1f);
+        Assert.True(Hp(chained) < 1f);
+        Assert.Equal(1f, Hp(far));
+    }
+
+    [Fact]
+    public void J34_ClickingATowerOpensItsMenuToSpendAStarUpgradeAndSell()
+    {
+        Level();
+        tower_controller tower = Build(0, new Vector3(-200, 100), stars: 1);
+        interface_controller.setMoney(300);
+        tower_menu m = s.TowerMenu;
+        Input.MouseDown(Scr(tower.transform.position));
+        Frames(1);
+        Assert.True(s.TowerMenuObject.GetComponent<Animator>().GetBool("show"));
+        Assert.Equal("80", m.updatePrice.text);
+        Assert.Equal("50", m.deletePrice.text);
+        Assert.Equal("Machine gun", m.towerName.text);
+        Assert.Equal("I", m.levelXpDamageText.text);
+        Assert.True(m.levelXpDamageButton.enabled);
+
+        float bar = m.damageXp.fillAmount;
+        m.UpdateLevelXP(0);
+        Assert.Equal("II", m.levelXpDamageText.text);
+        Assert.Equal(bar * Mathf.Sqrt(1.05f), m.damageXp.fillAmount, 4);
+        Assert.False(m.levelXpDamageButton.enabled);
+
+        m.updateTower();
+        Assert.Empty(Towers(0));
+        Transform upgraded = Assert.Single(Towers(0, 1));
+        Assert.True(Vector2.Distance(upgraded.position, new Vector3(-200, 100)) < 0.01f);
+        Assert.Equal("220", s.Money.text);
+        Assert.Equal("100", m.updatePrice.text);
+        Assert.Equal("80", m.deletePrice.text);
+        Assert.Equal("II", m.levelXpDamageText.text);
+
+        m.deleteTower();
+        Assert.Empty(Towers(0, 1));
+        Assert.Equal("300", s.Money.text);
+    }
+
+    [Fact]
+    public void J34_UpgradeNeedsTheMoneyAndANextLevelAndDamageOnlyTowersKeepSpeedOff()
+    {
+        Level();
+        tower_menu m = s.TowerMenu;
+        tower_controller tower = Build(0, new Vector3(-200, 100));
+        interface_controller.setMoney(79);
+        m.setTower(tower, false);
+        Frames(1);
+        Assert.Equal(Color.red, m.updatePrice.color);
+        m.updateTower();
+        Assert.Single(Towers(0));
+        Assert.Equal("79", s.Money.text);
+
+        tower_controller top = Build(0, new Vector3(200, 100), level: 2);
+        interface_controller.setMoney(1000);
+        m.setTower(top, false);
+        Assert.Equal("MAX", m.updatePrice.text);
+        m.updateTower();
+        Assert.Single(Towers(0, 2));
+        Assert.Equal("1000", s.Money.text);
+
+        tower_controller flame = Build(3, new Vector3(0, 200), stars: 1);
+        Input.MouseDown(Scr(flame.transform.position));
+        Frames(1);
+        Assert.Same(flame, m.tower);
+        Assert.True(m.levelXpDamageButton.enabled);
+        Assert.False(m.levelXpSpeedButton.enabled);
+        Assert.True(m.levelXpSpeedOffButton.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void J35_BombDamagesEveryTankAndShipInItsRadiusWhenItsClipEnds()
+    {
+        Level();
+        Transform[] hit = { Enemy(0, new Vector3(60, 0)), Enemy(2, new Vector3(-50, 50)) };
+        Transform outside = Enemy(0, new Vector3(200, 0));
+        gun_parametrs bomb = level_loader.bombParametrs[0];
+        level_factory.createBomb(0, Vector3.zero, 0, 0, bomb.radius, bomb.damage);
+        RunFor(0.9f);
+        Assert.All(hit, e => Assert.Equal(1f, Hp(e)));
+        RunFor(0.2f);
+        Assert.All(hit, e => Assert.Equal(1f - bomb.damage / 1000, Hp(e), 4));
+        Assert.Equal(1f, Hp(outside));
+        Assert.Empty(Active(level_factory.bombs.GetChild(0)));
+    }
+
+    [Fact]
+    public void J35_AirStrikeAndRocketHelpDamageWhatIsInRangeWhenTheirTimersEndWithPercentBonuses()
+    {
+        PrefManager.SetPref(PrefManager.PlayerBonus, 1, 10);
+        PrefManager.SetPref(PrefManager.PlaneDamageBonus, 0, 20f);
+        PrefManager.SetPref(PrefManager.RocketDamageBonus, 0, 30f);
+        Level();
+        Vector3 air = new Vector3(-300, 0), help = new Vector3(300, 0);
+        Transform[] underPlanes = { Enemy(0, air + new Vector3(50, 0)), Enemy(2, air + new Vector3(0, -100)) };
+        Transform[] underRockets = { Enemy(0, help + new Vector3(0, 80)), Enemy(2, help + new Vector3(-60, -60)) };
+        Transform outside = Enemy(0, help + new Vector3(0, 300));
+        Transform airAim = level_factory.createAirAim(air);
+        level_factory.createBombHelpAim(help);
+
+        RunFor(1.1f);
+        Assert.All(underRockets, e => Assert.Equal(1f, Hp(e)));
+        RunFor(0.2f);
+        Assert.All(underRockets, e => Assert.Equal(1f - 30 * 1.4f * 3 / 1000, Hp(e), 4));
+        Assert.Equal(1f, Hp(outside));
+
+        float[] before = new float[2];
+        while (airAim.gameObject.activeSelf)
+        {
+            before = underPlanes.Select(Hp).ToArray();
+            Frames(1);
+        }
+        for (int i = 0; i < 2; i++) Assert.Equal(before[i] - 40 * 1.3f * 2 / 1000, Hp(underPlanes[i]), 4);
     }
 }
