@@ -74,6 +74,43 @@ public class WeaponTests : EngineTest
         return e.GetComponent<enemies_controller>().lifeLine_controller.transform.Find("live_cur").localScale.x;
     }
 
+    /// <summary>A bonus charge button in the HUD (collider, reload fill, "X{n}" text, x2 label).</summary>
+    static SpecialBonusButton BonusButton(tower_controller.Bonuses kind, Vector3 at)
+    {
+        GameObject go = new GameObject("bonus");
+        go.AddComponent<BoxCollider2D>().size = new Vector2(80, 80);
+        go.transform.position = at;
+        SpecialBonusButton b = go.AddComponent<SpecialBonusButton>();
+        b.bonus = kind;
+        b.timeReloading = 5;
+        b.reloadImage = Add<Image>("reload", go.transform);
+        b.numBonusText = Add<Text>("num", go.transform);
+        b.textBonusObject = new GameObject("x2");
+        b.textBonusObject.SetActive(false);
+        return b;
+    }
+
+    /// <summary>Runs frames until the enemy's health bar drops, and gives the share it lost.</summary>
+    static float NextHit(Transform e)
+    {
+        float hp = Hp(e);
+        Assert.True(RunUntil(() => Hp(e) < hp, 2f));
+        return hp - Hp(e);
+    }
+
+    /// <summary>How many hits the enemy takes in the next seconds.</summary>
+    static int Hits(Transform e, float seconds)
+    {
+        int n = 0;
+        for (float t = 0; t < seconds; t += 1f / 30)
+        {
+            float hp = Hp(e);
+            Frames(1);
+            if (Hp(e) < hp) n++;
+        }
+        return n;
+    }
+
     [Fact]
     public void J32_DraggingATowerButtonToAFreePointBuildsItThereForItsPrice()
     {
@@ -335,5 +372,57 @@ public class WeaponTests : EngineTest
             Frames(1);
         }
         for (int i = 0; i < 2; i++) Assert.Equal(before[i] - 40 * 1.3f * 2 / 1000, Hp(underPlanes[i]), 4);
+    }
+
+    [Fact]
+    public void J36_DamageBonusDoublesTheTowersDamageForItsTimeThenRestoresItAndCountsDown()
+    {
+        Level();
+        SpecialBonusButton bonus = BonusButton(tower_controller.Bonuses.Damage, new Vector3(-550, 300));
+        Transform tank = Enemy(0, new Vector3(150, 0), lives: 10000);
+        Build(0, Vector3.zero);
+        Frames(1);
+        Assert.Equal("X3", bonus.numBonusText.text);
+        float normal = NextHit(tank);
+
+        Input.MouseDown(Scr(bonus.transform.position));
+        Frames(1);
+        Assert.Equal("X2", bonus.numBonusText.text);
+        Assert.Equal(2, PrefManager.GetIntPref(PrefManager.BonusDamage));
+        Assert.True(bonus.textBonusObject.activeSelf);
+        Assert.Equal(2 * normal, NextHit(tank), 5);
+        Assert.Equal(2 * normal, NextHit(tank), 5);
+
+        RunFor(5f);
+        Assert.Equal(1f, bonus.reloadImage.fillAmount);
+        NextHit(tank);
+        Assert.Equal(normal, NextHit(tank), 5);
+    }
+
+    [Fact]
+    public void J36_SpeedBonusDoublesTheFireRateAndAnEmptyButtonDoesNothing()
+    {
+        PrefManager.SetPref(PrefManager.BonusAS, 1);
+        Level();
+        SpecialBonusButton bonus = BonusButton(tower_controller.Bonuses.Speed, new Vector3(-550, 300));
+        Transform tank = Enemy(0, new Vector3(150, 0), lives: 10000);
+        Build(0, Vector3.zero);
+        NextHit(tank);
+        int normal = Hits(tank, 2f);
+
+        Input.MouseDown(Scr(bonus.transform.position));
+        Frames(1);
+        Assert.Equal("X0", bonus.numBonusText.text);
+        NextHit(tank);
+        NextHit(tank);
+        Assert.InRange(Hits(tank, 2f), 2 * normal - 1, 2 * normal + 1);
+
+        RunFor(3f);
+        Assert.Equal(1f, bonus.reloadImage.fillAmount);
+        Input.MouseDown(Scr(bonus.transform.position));
+        Frames(1);
+        Assert.Equal("X0", bonus.numBonusText.text);
+        NextHit(tank);
+        Assert.Equal(normal, Hits(tank, 2f));
     }
 }
