@@ -7,12 +7,12 @@ public class WeaponTests : EngineTest
 {
     LevelScene s;
 
-    /// <summary>Stage 3_0 (towers, bomb, air strike, rocket help) past the first run; the gun
-    /// buttons are laid out along the bottom of the view.</summary>
-    void Level(int unlockTower = 4)
+    /// <summary>Stage 3_0 (all eight towers, bomb, air strike, rocket help) past the first run; the
+    /// gun buttons are laid out along the bottom of the view.</summary>
+    void Level()
     {
         PrefManager.SetPref(PrefManager.UnlockLevel, 3);
-        PrefManager.SetPref(PrefManager.UnlockTowerID, unlockTower);
+        PrefManager.SetPref(PrefManager.UnlockTowerID, 7);
         s = new LevelScene(3, 0);
         button_gun_script[] all = s.TowerButtons.Concat(new[] { s.BombButton, s.PlaneButton, s.RocketButton }).ToArray();
         for (int i = 0; i < all.Length; i++) all[i].transform.position = new Vector3(-600 + 90 * i, -320);
@@ -174,6 +174,13 @@ public class WeaponTests : EngineTest
         Transform bomb = Assert.Single(Active(level_factory.bombs.GetChild(0)));
         Assert.True(Vector2.Distance(at, bomb.position) < 0.01f);
         Assert.Equal("950", s.Money.text);
+
+        Vector3 edge = new Vector3(630, 0);
+        Drag(s.PlaneButton, edge);
+        Assert.True(Red(ActiveIcon(s.AimAirIco)));
+        Release(edge);
+        Assert.Empty(Active(level_factory.aimAttackPlanes.GetChild(0)));
+        Assert.Equal(1f, s.PlaneButton.reloadImage.fillAmount);
 
         Drag(s.PlaneButton, at);
         Release(at);
@@ -363,15 +370,17 @@ public class WeaponTests : EngineTest
         Assert.All(underRockets, e => Assert.Equal(1f, Hp(e)));
         RunFor(0.2f);
         Assert.All(underRockets, e => Assert.Equal(1f - 30 * 1.4f * 3 / 1000, Hp(e), 4));
-        Assert.Equal(1f, Hp(outside));
 
+        // The planes' bombs hit first; the aim's own strike lands on the frame its timer ends.
         float[] before = new float[2];
-        while (airAim.gameObject.activeSelf)
+        for (int f = 0; f < 150 && airAim.gameObject.activeSelf; f++)
         {
             before = underPlanes.Select(Hp).ToArray();
             Frames(1);
         }
+        Assert.False(airAim.gameObject.activeSelf);
         for (int i = 0; i < 2; i++) Assert.Equal(before[i] - 40 * 1.3f * 2 / 1000, Hp(underPlanes[i]), 4);
+        Assert.Equal(1f, Hp(outside));
     }
 
     [Fact]
@@ -395,7 +404,6 @@ public class WeaponTests : EngineTest
 
         RunFor(5f);
         Assert.Equal(1f, bonus.reloadImage.fillAmount);
-        NextHit(tank);
         Assert.Equal(normal, NextHit(tank), 5);
     }
 
