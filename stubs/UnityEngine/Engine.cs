@@ -35,7 +35,7 @@ namespace UnityEngine
     /// <summary>Input fed by the host: set the mouse, buttons, keys or touches, then run a frame.</summary>
     public static class Input
     {
-        static bool down, up, held, dispatched;
+        static bool down, up, dispatched;
         static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
         static Touch[] touches = new Touch[0];
         public static Vector3 mousePosition;
@@ -44,14 +44,13 @@ namespace UnityEngine
         public static Touch GetTouch(int index) { return touches[index]; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && down; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && up; }
-        public static bool GetMouseButton(int button) { return button == 0 && held; }
         public static bool GetKeyDown(KeyCode key) { return keys.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
 
         /// <summary>Presses the left button at a screen point during the next frame.</summary>
-        public static void MouseDown(Vector3 screen) { mousePosition = screen; down = true; held = true; dispatched = false; }
+        public static void MouseDown(Vector3 screen) { mousePosition = screen; down = true; dispatched = false; }
         public static void MouseMove(Vector3 screen) { mousePosition = screen; }
-        public static void MouseUp(Vector3 screen) { mousePosition = screen; up = true; held = false; }
+        public static void MouseUp(Vector3 screen) { mousePosition = screen; up = true; }
         /// <summary>A key tap seen by GetKeyDown and GetKeyUp during the next frame.</summary>
         public static void PressKey(KeyCode key) { keys.Add(key); keysUp.Add(key); }
         /// <summary>A key going down during the next frame (GetKeyDown only); ReleaseKey lets it up in a later one.</summary>
@@ -59,7 +58,7 @@ namespace UnityEngine
         public static void ReleaseKey(KeyCode key) { keysUp.Add(key); }
         public static void SetTouches(params Touch[] t) { touches = t; }
 
-        internal static void Reset() { down = up = held = false; keys.Clear(); keysUp.Clear(); touches = new Touch[0]; mousePosition = Vector3.zero; }
+        internal static void Reset() { down = up = false; keys.Clear(); keysUp.Clear(); touches = new Touch[0]; mousePosition = Vector3.zero; }
         internal static void DispatchMouse()
         {
             if (!down || dispatched) return;
@@ -145,7 +144,6 @@ namespace UnityEngine
     {
         public static void Log(object message) { EngineHost.Write(Convert.ToString(message, CultureInfo.InvariantCulture)); }
         public static void LogWarning(object message) { Log("Warning: " + message); }
-        public static void LogError(object message) { Log("Error: " + message); }
     }
 
     public static class Screen
@@ -375,9 +373,6 @@ namespace UnityEngine
         }
         public void SetBool(string name, bool value) { parameters[name] = value; if (value) Begin(name); }
         public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && v is bool b && b; }
-        public void SetTrigger(string name) { parameters[name] = true; Begin(name); }
-        public void SetFloat(string name, float value) { parameters[name] = value; }
-        public void SetInteger(string name, int value) { parameters[name] = value; }
 
         void Begin(string parameter) { foreach (Clip c in clips) if (c.parameter == parameter) c.left = c.seconds; }
         internal void Activated(bool active)
