@@ -35,7 +35,7 @@ namespace UnityEngine
     /// <summary>Input fed by the host: set the mouse, buttons, keys or touches, then run a frame.</summary>
     public static class Input
     {
-        static bool down, up, dispatched;
+        static bool down, up;
         static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
         static Touch[] touches = new Touch[0];
         public static Vector3 mousePosition;
@@ -48,7 +48,7 @@ namespace UnityEngine
         public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
 
         /// <summary>Presses the left button at a screen point during the next frame.</summary>
-        public static void MouseDown(Vector3 screen) { mousePosition = screen; down = true; dispatched = false; }
+        public static void MouseDown(Vector3 screen) { mousePosition = screen; down = true; }
         public static void MouseMove(Vector3 screen) { mousePosition = screen; }
         public static void MouseUp(Vector3 screen) { mousePosition = screen; up = true; }
         /// <summary>A key tap seen by GetKeyDown and GetKeyUp during the next frame.</summary>
@@ -61,8 +61,7 @@ namespace UnityEngine
         internal static void Reset() { down = up = false; keys.Clear(); keysUp.Clear(); touches = new Touch[0]; mousePosition = Vector3.zero; }
         internal static void DispatchMouse()
         {
-            if (!down || dispatched) return;
-            dispatched = true;
+            if (!down) return;
             Camera cam = Camera.main;
             if (cam == null) return;
             Collider2D hit = Physics2D.ColliderAt(cam.ScreenToWorldPoint(mousePosition));

@@ -23,7 +23,6 @@ namespace UnityEngine
         static readonly HashSet<Renderer> visible = new HashSet<Renderer>();
         internal static AsyncOperation pendingLoad;
         internal static bool buildingPrefab;
-        static long nextOrder;
         static bool endOfFramePhase;
 
         public static string ActiveScene = "";
@@ -135,7 +134,6 @@ namespace UnityEngine
         {
             if (c is MonoBehaviour b)
             {
-                b.order = nextOrder++;
                 behaviours.Add(b);
                 if (c.go.activeInHierarchy) Wake(b);
             }
@@ -155,7 +153,7 @@ namespace UnityEngine
         internal static void HierarchyActivation(GameObject go, bool active)
         {
             List<Component> list = new List<Component>();
-            Collect(go.transform, list, active);
+            Collect(go.transform, list);
             foreach (Component c in list)
             {
                 if (c.destroyed) continue;
@@ -171,11 +169,11 @@ namespace UnityEngine
                 else if (c is Animator a) a.Activated(active);
             }
         }
-        static void Collect(Transform t, List<Component> list, bool active)
+        static void Collect(Transform t, List<Component> list)
         {
             list.AddRange(t.go.components);
             foreach (Transform c in t.children.ToArray())
-                if (c.go.activeSelfField) Collect(c, list, active);
+                if (c.go.activeSelfField) Collect(c, list);
         }
 
         // ---- destroy --------------------------------------------------------------------
@@ -301,6 +299,8 @@ namespace UnityEngine
     /// <summary>Instantiate: clones a GameObject tree with new components and copied fields.</summary>
     static class Cloner
     {
+        static readonly MethodInfo memberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
+
         public static Object Clone(Object original)
         {
             if (original is Component comp)
@@ -323,7 +323,7 @@ namespace UnityEngine
             foreach (KeyValuePair<Object, Object> kv in map)
                 if (kv.Value is Component c)
                 {
-                    if (c is MonoBehaviour b) { b.order = 0; EngineHost.behaviours.Add(b); }
+                    if (c is MonoBehaviour b) EngineHost.behaviours.Add(b);
                     EngineHost.Register(c);
                 }
             if (copy.activeInHierarchy) EngineHost.HierarchyActivation(copy, true);
@@ -370,7 +370,7 @@ namespace UnityEngine
         {
             if (v is Object o) return map.TryGetValue(o, out Object m) ? m : o;
             if (v != null && v.GetType().IsClass && v.GetType().IsSerializable && !(v is string) && !(v is IEnumerable) && !(v is Delegate))
-                return typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(v, null);
+                return memberwiseClone.Invoke(v, null);
             if (v is Array arr)
             {
                 Array copy = (Array)arr.Clone();
