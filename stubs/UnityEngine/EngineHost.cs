@@ -23,7 +23,6 @@ namespace UnityEngine
         static readonly HashSet<Renderer> visible = new HashSet<Renderer>();
         internal static AsyncOperation pendingLoad;
         internal static bool buildingPrefab;
-        static bool endOfFramePhase;
 
         public static string ActiveScene = "";
         public static readonly List<string> ScenesLoaded = new List<string>();
@@ -76,9 +75,7 @@ namespace UnityEngine
             foreach (Animator a in animators.ToArray()) a.Step(Time.deltaTime);
             Physics2D.StepTriggers(touching);
             StepVisibility();
-            endOfFramePhase = true;
             StepRoutines(true);
-            endOfFramePhase = false;
             FlushDestroy();
             StepLoad();
             Input.EndFrame();
@@ -256,13 +253,11 @@ namespace UnityEngine
                 if (y is IEnumerator nested) { co.stack.Push(nested); continue; }
                 co.waitingFor = y;
                 if (y is WaitForSeconds ws) co.resumeAt = Time.time + ws.seconds;
-                if (y is WaitForEndOfFrame && endOfFramePhase) co.waitingFor = new SkipOneFrame();
                 return;
             }
             co.done = true;
             routines.Remove(co);
         }
-        sealed class SkipOneFrame { }
 
         // ---- visibility -----------------------------------------------------------------
         static void StepVisibility()

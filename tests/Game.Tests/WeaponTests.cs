@@ -198,7 +198,12 @@ public class WeaponTests : EngineTest
         Input.MouseDown(Scr(s.PlaneButton.transform.position));
         Frames(1);
         Assert.Null(ActiveIcon(s.AimAirIco));
-        RunFor(10f);
+        RunFor(4.5f);
+        Assert.InRange(s.PlaneButton.reloadImage.fillAmount, 0.45f, 0.6f);
+        Input.MouseDown(Scr(s.PlaneButton.transform.position));
+        Frames(1);
+        Assert.Null(ActiveIcon(s.AimAirIco));
+        RunFor(5.5f);
         Assert.Equal(1f, s.PlaneButton.reloadImage.fillAmount);
         Input.MouseDown(Scr(s.PlaneButton.transform.position));
         Frames(1);
@@ -400,9 +405,10 @@ public class WeaponTests : EngineTest
         Assert.Equal(2, PrefManager.GetIntPref(PrefManager.BonusDamage));
         Assert.True(bonus.textBonusObject.activeSelf);
         Assert.Equal(2 * normal, NextHit(tank), 5);
+        RunFor(2.5f);
         Assert.Equal(2 * normal, NextHit(tank), 5);
 
-        RunFor(5f);
+        RunFor(3f);
         Assert.Equal(1f, bonus.reloadImage.fillAmount);
         Assert.Equal(normal, NextHit(tank), 5);
     }
