@@ -123,8 +123,10 @@ public class level_loader : MonoBehaviour
 				}
 			} else {
 				interface_controller.life = PrefManager.GetIntPref(PrefManager.AutoSaveStageLife);
+				interface_controller.startLife = int.Parse (node.GetAttribute ("life"));
 				interface_controller.setLife ();
 				interface_controller.totalMoney = int.Parse (node.GetAttribute ("money"));
+				interface_controller.startMoney = interface_controller.totalMoney;
 				interface_controller.setMoney(PrefManager.GetIntPref (PrefManager.AutoSaveStageMoney));
 				GameParametrs.DIFFICULT = PrefManager.GetIntPref (PrefManager.AutoSaveStageDifficult);
 			}
@@ -556,6 +558,9 @@ public class level_loader : MonoBehaviour
 				}
 				if(PrefManager.HasPref(PrefManager.TowerDamageBonus, type)) {
 					bonusPartDamage += PrefManager.GetFloatPref(PrefManager.TowerDamageBonus, type);
+				}
+				if(PrefManager.HasPref(PrefManager.RewardBonusDmg)) {
+					bonusPartDamage += PrefManager.GetFloatPref(PrefManager.RewardBonusDmg);
 				}
 				// Damage bonuses are percentages that add together. A player bonus of 10 and a
 				// tower bonus of 5 make a factor of 1.15.

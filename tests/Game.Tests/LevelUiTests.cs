@@ -359,6 +359,10 @@ public class LevelUiTests : EngineTest
         reward.Close();
         RunFor(1f);
         Assert.False(reward.gameObject.activeSelf);
+
+        new LevelScene(0, 0);
+        Frames();
+        Assert.Equal(20 * 1.04f, level_loader.towerParametrs[0][0].damage, 3);
     }
 
     [Fact]
@@ -755,7 +759,7 @@ public class LevelUiTests : EngineTest
         Assert.True(resume.gameObject.activeSelf);
         resume.LoadAutoSave();
         Assert.True(RunUntil(() => EngineHost.ActiveScene == "pre_load_game", 3f));
-        interface_controller.spendMoney = 0;
+        interface_controller.spendMoney = interface_controller.startLife = interface_controller.startMoney = 0;
         p = Level(0, 0);
         s = p.Scene;
         Assert.Equal("5/8", s.Wave.text);
@@ -766,6 +770,13 @@ public class LevelUiTests : EngineTest
         Assert.Equal(100f, tower.position.y, 2);
         p.Controls.startLines();
         Assert.True(RunUntil(() => s.Wave.text == "6/8", 60f));
+
+        interface_controller.life = 2;
+        s.Win.Win();
+        RunFor(2f);
+        Assert.Equal(0.1f, s.Win.silverStars.fillAmount, 3);
+        Assert.NotEqual("100", s.Win.xpText.text);
+        Assert.NotEqual(((int)(level_loader.coefMoney * 575 + 0.5f)).ToString(), s.Win.moneyText.text);
     }
 
     // ---- J44 tutorial ----------------------------------------------------------------------------
