@@ -362,7 +362,7 @@ public class LevelUiTests : EngineTest
 
         new LevelScene(0, 0);
         Frames();
-        Assert.Equal(20 * 1.04f, level_loader.towerParametrs[0][0].damage, 3);
+        Assert.Equal(40 * 1.04f, level_loader.towerParametrs[0][0].damage, 3);
     }
 
     [Fact]
@@ -620,6 +620,33 @@ public class LevelUiTests : EngineTest
         Assert.Equal(" + " + bonus, s.Win.bonusMoneyText.text);
         s.Win.CallChooseMenu();
         Assert.True(RunUntil(() => EngineHost.ActiveScene == "choose_level_menu", 3f));
+    }
+
+    [Fact]
+    public void Stage0_0AtNormalIsWonWithTowersBoughtFromTheStartMoneyAndWhatKillsPayAndLostWithoutTowers()
+    {
+        GameParametrs.DIFFICULT = 1;
+        Play p = Level(0, 0);
+        LevelScene s = p.Scene;
+        Vector3[] spots = { new Vector3(-250, 80), new Vector3(0, 80), new Vector3(-125, -80), new Vector3(125, -80), new Vector3(250, 80) };
+        int built = 0;
+        Func<bool> buildUntilTheEnd = () =>
+        {
+            while (built < spots.Length && int.Parse(s.Money.text) >= 100) PlaceTower(s, spots[built++]);
+            return s.WinMenu.activeSelf || s.LoseMenu.activeSelf;
+        };
+        buildUntilTheEnd();
+        Assert.Equal(2, built);
+        p.Controls.startLines();
+        Assert.True(RunUntil(buildUntilTheEnd, 150f));
+        Assert.True(s.WinMenu.activeSelf);
+        Assert.True(built > 2);
+        Assert.NotEqual("0", s.Live.text);
+
+        NextScene();
+        p = Level(0, 0);
+        p.Controls.startLines();
+        Assert.True(RunUntil(() => p.Scene.LoseMenu.activeSelf, 150f));
     }
 
     static void NextScene() { UnityEngine.SceneManagement.SceneManager.LoadScene("pre_load_game"); Frames(); }

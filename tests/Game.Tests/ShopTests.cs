@@ -430,9 +430,9 @@ public class ShopTests : EngineTest
         d[2].type_7_radiusText = Stat(d[2].transform);
         d[2].type_7_timeReactionText = Stat(d[2].transform);
 
-        // Tower type 3, level 0: damage 30 * (1 + (15 + 10)/100), fire rate 3 * (1 + 50/100).
+        // Tower type 3, level 0: damage 60 * (1 + (15 + 10)/100), fire rate 3 * (1 + 50/100).
         d[0].gameObject.SetActive(true);
-        Assert.Equal("37.5", Value(d[0].type_0_damageText));
+        Assert.Equal("75", Value(d[0].type_0_damageText));
         Assert.Equal("4.5", Value(d[0].type_0_asText));
         Assert.Equal("Gun tower V", d[0].descriptionText.text);
         Assert.Equal("Gun tower IV", shared.text);

@@ -226,7 +226,7 @@ public class WeaponTests : EngineTest
         Assert.True(RunUntil(() => Hp(near) < 1f, 1f));
         Assert.True(tower.towerInterface.expirienceImage.fillAmount > 0);
         Assert.True(Vector2.Distance(rocket.position, near.position) < 30);
-        Assert.Equal(1f - 20 / 2.3f / 1000, Hp(near), 4);
+        Assert.Equal(1f - 40 / 2.3f / 1000, Hp(near), 4);
         Assert.False(tower.towerInterface.starsBronzeImage.gameObject.activeSelf);
 
         RunFor(5f);
