@@ -90,9 +90,8 @@ public class AimAttackPlanes : MonoBehaviour
     {
         for (int i = 0; i < numPlanes; i++)
         {
-            // 360 / numPlanes is integer division, so the spread angle is truncated. For example,
-            // 7 planes are 51° apart instead of 51.43°. A numPlanes of 0 throws here.
-            float ang = this.ang + 360 / numPlanes * i;
+            // The planes are spread evenly: 7 planes are 51.43° apart.
+            float ang = this.ang + 360f / numPlanes * i;
             float pogreshnostPosition = pogreshnostPlanePosition * Random.Range(-1f, 1f);
 
             Quaternion bombRotation = Quaternion.Euler(0, 0, ang);

@@ -86,9 +86,8 @@ using Random = UnityEngine.Random;
         {
             for (int i = 0; i < numBombs; i++)
             {
-                // 360 / numBombs is integer division, so the angles are truncated, and a numBombs
-                // of 0 throws.
-                float ang = this.ang + 360 / numBombs * i;
+                // The bombs are spread evenly around the full circle.
+                float ang = this.ang + 360f / numBombs * i;
                 float pogreshnostPosition = pogreshnostBombHelpPosition * Random.Range(-1f, 1f);
 
                 Quaternion bombRotation = Quaternion.Euler(0, 0, ang);

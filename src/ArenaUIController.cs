@@ -71,14 +71,13 @@ public class ArenaUIController : MonoBehaviour {
 		DateTime now = DateTime.Now;									 //Сейчас
 		TimeSpan timeSpan = now - Convert.ToDateTime (PrefManager.GetStringPref (PrefManager.LastDateVisit)); //Разница во времени между входами
 		// The day difference uses day of year, so it goes negative across a new year; that case
-		// falls back on elapsed hours.
+		// falls back on elapsed hours, under 48 counting as the next day.
 		int deltaDay = now.DayOfYear - Convert.ToDateTime (PrefManager.GetStringPref(PrefManager.LastDateVisit)).DayOfYear;          //Разница в днях между входами
 
             if (deltaDay < 0)
             {						//Время прошло
-                // Between 24 and 48 hours counts as the next day; 48 hours or more resets the
-                // streak.
-                if (timeSpan.TotalHours > 24 && timeSpan.TotalHours < 48)
+                // Under 48 hours counts as the next day; 48 hours or more resets the streak.
+                if (timeSpan.TotalHours < 48)
                 {							//Сутки не пришел
                     PrefManager.SetPref(PrefManager.IsSkipReward, 0);				//Не открывали
                     gameObject.SetActive(true);

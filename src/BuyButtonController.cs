@@ -22,6 +22,7 @@ public class BuyButtonController : MonoBehaviour
     {
 
         currentObject = element;
+        currentAbilityBonus = null;
 
         // Buyable when shown as active, money and experience are enough, and the item is either
         // unbought without equal entries or has equal entries, and is not chosen.
@@ -83,7 +84,8 @@ public class BuyButtonController : MonoBehaviour
 
     public void Call(SubMagazineBonusButton abilityBonus)
     {
-        // Clearing currentObject makes Buy route to the ability bonus.
+        // Clearing currentObject makes Buy route to the ability bonus; picking a tree item clears
+        // the ability bonus in turn.
         currentObject = null;
         currentAbilityBonus = abilityBonus;
         if (MagazineController.money >= currentAbilityBonus.GetPrice())

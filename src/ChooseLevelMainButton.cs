@@ -45,7 +45,7 @@ public class ChooseLevelMainButton : MonoBehaviour {
 
     private void Show()
     {
-        if (isShow)
+        if (!isShow)
         {
             fps_Controller.Activate(1.2f);
         }

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Advertisements;
+using System.Globalization;
 
 /// <summary>
 /// Bonus shop overlay. While enabled it pauses play and sets isGameBonusMenuActive; disabling it
@@ -30,7 +31,7 @@ public class GameBonusMenuController : MonoBehaviour
 
     /// <summary>
     /// Loads shop data once per instance; the flag is shared with OnEnable, so whichever runs first
-    /// does the loading. Only this path looks up the two panels used when the balance is too low.
+    /// does the loading and looks up the two panels used when the balance is too low.
     /// </summary>
     public void LoadParametrs()
     {
@@ -58,6 +59,9 @@ public class GameBonusMenuController : MonoBehaviour
             magazineMoney = PrefManager.GetIntPref(PrefManager.MagazineMoney);
             magazineMoneyText.text = magazineMoney.ToString();
             isLoadParametr = true;
+
+            magazineDonate = this.transform.Find("Magazine_donate").gameObject;
+            magazineBonus = this.transform.Find("Magazine_bonus").gameObject;
         }
         isGameBonusMenuActive = true;
         firstTouch = true;
@@ -130,7 +134,7 @@ public class GameBonusMenuController : MonoBehaviour
         foreach (XmlElement donateItem in nodesList)
         {
             valuesDonate.Add(int.Parse(donateItem.GetAttribute("value")));
-            pricesDonate.Add(float.Parse(donateItem.GetAttribute("price")));
+            pricesDonate.Add(float.Parse(donateItem.GetAttribute("price"), CultureInfo.InvariantCulture));
             // pricesDonate.Count - 1 is the index of the row just added.
             if (pricesDonate.Count - 1 < itemDonate.Count)
             {
@@ -205,12 +209,11 @@ public class GameBonusMenuController : MonoBehaviour
             item[0].moneyPromoText.text = prices[0].ToString();
             item[0].moneyText.text = prices[0].ToString();
             PrefManager.SetPref(PrefManager.MagazineMoney, magazineMoney);
-            GPSManager.ReportToSpendTable(prices[0]);
+            GPSManager.ReportToSpendTable(prices[0] / 2);
         }
         else // предлагаем купить магазин доната
         {
-            // When short of currency, the bonus panel is swapped for the top-up panel; both
-            // references are set only in LoadParametrs.
+            // When short of currency, the bonus panel is swapped for the top-up panel.
             magazineDonate.SetActive(true);
             magazineBonus.SetActive(false);
         }
@@ -265,7 +268,7 @@ public class GameBonusMenuController : MonoBehaviour
             item[1].moneyPromoText.text = prices[1].ToString();
             item[1].moneyText.text = prices[1].ToString();
             PrefManager.SetPref(PrefManager.MagazineMoney, magazineMoney);
-            GPSManager.ReportToSpendTable(prices[1]);
+            GPSManager.ReportToSpendTable(prices[1] / 2);
         }
         else // предлагаем купить магазин доната
         {
@@ -317,7 +320,7 @@ public class GameBonusMenuController : MonoBehaviour
             item[2].moneyPromoText.text = prices[2].ToString();
             item[2].moneyText.text = prices[2].ToString();
             PrefManager.SetPref(PrefManager.MagazineMoney, magazineMoney);
-            GPSManager.ReportToSpendTable(prices[2]);
+            GPSManager.ReportToSpendTable(prices[2] / 2);
         }
         else // предлагаем купить магазин доната
         {
@@ -369,7 +372,7 @@ public class GameBonusMenuController : MonoBehaviour
             item[3].moneyPromoText.text = prices[3].ToString();
             item[3].moneyText.text = prices[3].ToString();
             PrefManager.SetPref(PrefManager.MagazineMoney, magazineMoney);
-            GPSManager.ReportToSpendTable(prices[3]);
+            GPSManager.ReportToSpendTable(prices[3] / 2);
         }
         else // предлагаем купить магазин доната
         {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 
@@ -23,10 +24,10 @@ public class LoadSkillsParametrs : MonoBehaviour
             parametr = new gun_parametrs();
             int type = int.Parse(node.GetAttribute("type"));
             int num = int.Parse(node.GetAttribute("num"));
-            float v = float.Parse(node.GetAttribute("v"));
-            float radius = float.Parse(node.GetAttribute("radius"));
-            float damage = float.Parse(node.GetAttribute("damage"));
-            float timeAttack = float.Parse(node.GetAttribute("timeAttack"));
+            float v = float.Parse(node.GetAttribute("v"), CultureInfo.InvariantCulture);
+            float radius = float.Parse(node.GetAttribute("radius"), CultureInfo.InvariantCulture);
+            float damage = float.Parse(node.GetAttribute("damage"), CultureInfo.InvariantCulture);
+            float timeAttack = float.Parse(node.GetAttribute("timeAttack"), CultureInfo.InvariantCulture);
             int price = int.Parse(node.GetAttribute("price"));
             parametr.setWN(type, num, v, radius, damage, timeAttack, price);
             planeParametrs.Add(parametr);
@@ -41,10 +42,10 @@ public class LoadSkillsParametrs : MonoBehaviour
             parametr = new gun_parametrs();
             int type = int.Parse(node.GetAttribute("type"));
             int num = int.Parse(node.GetAttribute("num"));
-            float v = float.Parse(node.GetAttribute("v"));
-            float radius = float.Parse(node.GetAttribute("radius"));
-            float damage = float.Parse(node.GetAttribute("damage"));
-            float timeAttack = float.Parse(node.GetAttribute("timeAttack"));
+            float v = float.Parse(node.GetAttribute("v"), CultureInfo.InvariantCulture);
+            float radius = float.Parse(node.GetAttribute("radius"), CultureInfo.InvariantCulture);
+            float damage = float.Parse(node.GetAttribute("damage"), CultureInfo.InvariantCulture);
+            float timeAttack = float.Parse(node.GetAttribute("timeAttack"), CultureInfo.InvariantCulture);
             int price = int.Parse(node.GetAttribute("price"));
             parametr.setWN(type, num, v, radius, damage, timeAttack, price);
             rocketParametrs.Add(parametr);

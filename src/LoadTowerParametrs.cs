@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 
@@ -23,12 +24,12 @@ public class LoadTowerParametrs : MonoBehaviour
             int level = int.Parse(node.GetAttribute("level"));
             if (level == 0)
             {
-                float radius = float.Parse(node.GetAttribute("radius"));
-                float damage = float.Parse(node.GetAttribute("damage"));
-                float vFire = float.Parse(node.GetAttribute("vFire"));
-                float vBullet = float.Parse(node.GetAttribute("vBullet"));
+                float radius = float.Parse(node.GetAttribute("radius"), CultureInfo.InvariantCulture);
+                float damage = float.Parse(node.GetAttribute("damage"), CultureInfo.InvariantCulture);
+                float vFire = float.Parse(node.GetAttribute("vFire"), CultureInfo.InvariantCulture);
+                float vBullet = float.Parse(node.GetAttribute("vBullet"), CultureInfo.InvariantCulture);
                 int price = int.Parse(node.GetAttribute("price"));
-                float expirience = float.Parse(node.GetAttribute("expirience"));
+                float expirience = float.Parse(node.GetAttribute("expirience"), CultureInfo.InvariantCulture);
                 parametr.set(type, level, radius, damage, vFire, vBullet, price, expirience);
                 towerParametrs.Add(parametr);
             }

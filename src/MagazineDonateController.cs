@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 
@@ -22,7 +23,7 @@ public class MagazineDonateController : MonoBehaviour
         foreach (XmlElement node in xmldoc.SelectNodes("donate/donateItem"))
         {
             valuesDonate.Add(int.Parse(node.GetAttribute("value")));
-            pricesDonate.Add(float.Parse(node.GetAttribute("price")));
+            pricesDonate.Add(float.Parse(node.GetAttribute("price"), CultureInfo.InvariantCulture));
 
             // Index 6 is the last of the seven store strings. "ERROR" there means localized store
             // prices are not loaded yet, so the XML dollar price is shown instead.

@@ -41,6 +41,7 @@ public class Screenshoot : MonoBehaviour
 	    screenshotCamera.targetTexture = null;
 	    RenderTexture.active = null;
 	    Destroy(renderTex);
+	    Destroy(tex);
 	    numImage++;
 	}
 }

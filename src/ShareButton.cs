@@ -13,6 +13,6 @@ public class ShareButton : MonoBehaviour
 
     public void EarnMoney()
     {
-        PlayerPrefs.DeleteAll();
+        PrefManager.SetPref(PrefManager.IsShare, 1);
     }
 }

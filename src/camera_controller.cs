@@ -80,13 +80,13 @@ public class camera_controller : MonoBehaviour
     void SetLagTimes(int deltaFps)
     {
         // An argument of 0 resets the baseline to the target fps minus 5. Other calls step it by
-        // ±5, and values above startFps + 5 change nothing here.
+        // ±5, capped at startFps + 5.
         if (deltaFps == 0)
         {
             startFps = fps_Controller.GetTargetFPS() - 5;
             currentFps = startFps;
         }
-        currentFps += deltaFps;
+        currentFps = Mathf.Min(currentFps + deltaFps, startFps + 5);
         if (currentFps <= startFps + 5)
         {
             currentFps = Mathf.Clamp(currentFps, fps_Controller.GetMinFPS(), startFps + 5);

@@ -67,7 +67,7 @@ public class flash_bullet : MonoBehaviour
             if (isChain())
             {
                 setPatametrs();
-                if (timeShoot < 0f)
+                if (timeShoot < 0f && gameObject.activeSelf)
                 {
                     searchTarget();
                     if (to.gameObject.activeSelf)

@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Xml;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class level_loader : MonoBehaviour
 {
@@ -132,8 +133,8 @@ public class level_loader : MonoBehaviour
 			}
 		} 
 		foreach(XmlElement node in xmlDoc.SelectNodes("level/coef")) { 
-			coefMoney = float.Parse (node.GetAttribute ("coefMoney"));
-			coefXP = float.Parse (node.GetAttribute ("coefXP"));
+			coefMoney = float.Parse (node.GetAttribute ("coefMoney"), CultureInfo.InvariantCulture);
+			coefXP = float.Parse (node.GetAttribute ("coefXP"), CultureInfo.InvariantCulture);
 		} 
 		foreach(XmlElement node in xmlDoc.SelectNodes("level/towerBtn")) { 
 			int type = int.Parse (node.GetAttribute("type"));
@@ -180,10 +181,10 @@ public class level_loader : MonoBehaviour
 		float UnrealD = 0f;
 		float ChampD = 0f;
 		foreach(XmlElement node in xmlDoc.SelectNodes("level/percentDif")) { 
-			MaxD = float.Parse(node.GetAttribute("max"));
-			PercD = float.Parse(node.GetAttribute("percent"));
-			UnrealD = float.Parse(node.GetAttribute("unreal"));
-			ChampD = float.Parse(node.GetAttribute("champion"));
+			MaxD = float.Parse(node.GetAttribute("max"), CultureInfo.InvariantCulture);
+			PercD = float.Parse(node.GetAttribute("percent"), CultureInfo.InvariantCulture);
+			UnrealD = float.Parse(node.GetAttribute("unreal"), CultureInfo.InvariantCulture);
+			ChampD = float.Parse(node.GetAttribute("champion"), CultureInfo.InvariantCulture);
 		}
 
 		enemyLines = new List<enemies_line> (); 
@@ -193,11 +194,11 @@ public class level_loader : MonoBehaviour
 			int type = int.Parse (node.GetAttribute ("type"));
 			int subType = int.Parse (node.GetAttribute ("subType"));
 			int road = int.Parse (node.GetAttribute ("road"));
-			float lives = float.Parse (node.GetAttribute ("lives"));
-				float speed = float.Parse (node.GetAttribute ("speed"));
+			float lives = float.Parse (node.GetAttribute ("lives"), CultureInfo.InvariantCulture);
+				float speed = float.Parse (node.GetAttribute ("speed"), CultureInfo.InvariantCulture);
 				int price = int.Parse (node.GetAttribute ("price"));
-				float timeStart = float.Parse (node.GetAttribute ("timeStart"));
-				float timeDelta = float.Parse (node.GetAttribute ("timeDelta"));
+				float timeStart = float.Parse (node.GetAttribute ("timeStart"), CultureInfo.InvariantCulture);
+				float timeDelta = float.Parse (node.GetAttribute ("timeDelta"), CultureInfo.InvariantCulture);
 				int num = int.Parse (node.GetAttribute ("num"));
 				bool waitPrevious = bool.Parse (node.GetAttribute ("waitPrevious"));
 				bool last = bool.Parse (node.GetAttribute ("last"));
@@ -344,7 +345,7 @@ public class level_loader : MonoBehaviour
 		XmlDocument xmlDoc = new XmlDocument (); //Create XmlDocument object 
 		xmlDoc.LoadXml(asset.text); //load the file. 
 		foreach(XmlElement node in xmlDoc.SelectNodes("game/XPtoLevel")) { 
-			XPtoLevelUP = float.Parse(node.GetAttribute("xp"));
+			XPtoLevelUP = float.Parse(node.GetAttribute("xp"), CultureInfo.InvariantCulture);
 		} 
 	}
 	void LoadProgressStage() {
@@ -551,7 +552,7 @@ public class level_loader : MonoBehaviour
 				}
 			}
 			if (add) {
-				float radius = float.Parse (node.GetAttribute ("radius"));
+				float radius = float.Parse (node.GetAttribute ("radius"), CultureInfo.InvariantCulture);
 				float bonusPartDamage = 0f;
 				if(PrefManager.HasPref(PrefManager.PlayerBonus, 1)) {
 					bonusPartDamage += PrefManager.GetFloatPref(PrefManager.PlayerBonus, 1);
@@ -565,12 +566,12 @@ public class level_loader : MonoBehaviour
 				// Damage bonuses are percentages that add together. A player bonus of 10 and a
 				// tower bonus of 5 make a factor of 1.15.
 				bonusPartDamage = 1f + (bonusPartDamage/100f);
-				float damage = float.Parse (node.GetAttribute ("damage")) * bonusPartDamage;
-				float vFire = float.Parse (node.GetAttribute ("vFire"));
-				float vBullet = float.Parse (node.GetAttribute ("vBullet"));
+				float damage = float.Parse (node.GetAttribute ("damage"), CultureInfo.InvariantCulture) * bonusPartDamage;
+				float vFire = float.Parse (node.GetAttribute ("vFire"), CultureInfo.InvariantCulture);
+				float vBullet = float.Parse (node.GetAttribute ("vBullet"), CultureInfo.InvariantCulture);
 				int price = int.Parse (node.GetAttribute ("price"));
-				float expirience = float.Parse (node.GetAttribute ("expirience"));
-				if (type != 2 || type != 4) {
+				float expirience = float.Parse (node.GetAttribute ("expirience"), CultureInfo.InvariantCulture);
+				if (type != 2 && type != 4) {
 					float bonusPartFireSpeed = 0f;
 					if(PrefManager.HasPref(PrefManager.PlayerBonus, 0)) {
 						bonusPartFireSpeed += PrefManager.GetFloatPref(PrefManager.PlayerBonus, 0);
@@ -612,8 +613,8 @@ public class level_loader : MonoBehaviour
 
 			gun_parametrs tmp = new gun_parametrs ();
 			int type = int.Parse (node.GetAttribute("type"));
-			float radius = float.Parse (node.GetAttribute ("radius"));
-			float damage = float.Parse (node.GetAttribute ("damage"));
+			float radius = float.Parse (node.GetAttribute ("radius"), CultureInfo.InvariantCulture);
+			float damage = float.Parse (node.GetAttribute ("damage"), CultureInfo.InvariantCulture);
 			int price = int.Parse (node.GetAttribute ("price"));
 			tmp.set (
 				type,
@@ -630,10 +631,10 @@ public class level_loader : MonoBehaviour
 			gun_parametrs tmp = new gun_parametrs ();
 			int type = int.Parse (node.GetAttribute("type"));
 			int num = int.Parse (node.GetAttribute("num"));
-			float v = float.Parse (node.GetAttribute ("v"));
-			float radius = float.Parse (node.GetAttribute ("radius"));
-			float damage = float.Parse (node.GetAttribute ("damage"));
-			float timeAttack = float.Parse (node.GetAttribute ("timeAttack"));
+			float v = float.Parse (node.GetAttribute ("v"), CultureInfo.InvariantCulture);
+			float radius = float.Parse (node.GetAttribute ("radius"), CultureInfo.InvariantCulture);
+			float damage = float.Parse (node.GetAttribute ("damage"), CultureInfo.InvariantCulture);
+			float timeAttack = float.Parse (node.GetAttribute ("timeAttack"), CultureInfo.InvariantCulture);
 			int price = int.Parse (node.GetAttribute ("price"));
 			tmp.setWN(
 				type,
@@ -652,10 +653,10 @@ public class level_loader : MonoBehaviour
 			gun_parametrs tmp = new gun_parametrs ();
 			int type = int.Parse (node.GetAttribute("type"));
 			int num = int.Parse (node.GetAttribute("num"));
-			float v = float.Parse (node.GetAttribute ("v"));
-			float radius = float.Parse (node.GetAttribute ("radius"));
-			float damage = float.Parse (node.GetAttribute ("damage"));
-			float timeAttack = float.Parse (node.GetAttribute ("timeAttack"));
+			float v = float.Parse (node.GetAttribute ("v"), CultureInfo.InvariantCulture);
+			float radius = float.Parse (node.GetAttribute ("radius"), CultureInfo.InvariantCulture);
+			float damage = float.Parse (node.GetAttribute ("damage"), CultureInfo.InvariantCulture);
+			float timeAttack = float.Parse (node.GetAttribute ("timeAttack"), CultureInfo.InvariantCulture);
 			int price = int.Parse (node.GetAttribute ("price"));
 			tmp.setWN(
 				type,

@@ -40,7 +40,7 @@ public class life_line : MonoBehaviour
         enemySize = tankTransform.GetComponent<SpriteRenderer>().sprite.bounds.size.x;
         cashTransform.GetComponent<time_life>().init();
 		// The emitter prefab is cloned per enemy and put under its "smoke" child; when it is null,
-		// smokeTransform stays unset and refresh fails on it.
+		// smokeTransform stays unset and the enemy shows no smoke.
 		if (lifeEmmiterTransform != null)
 		{
 			lifeEmmiterTransform = Object.Instantiate(lifeEmmiterTransform);
@@ -60,7 +60,10 @@ public class life_line : MonoBehaviour
 		life= life0;
 		gameObject.SetActive(false);
 		gameObject.GetComponent<time_life>().refresh();
-		smokeTransform.gameObject.SetActive(false);
+		if (smokeTransform != null)
+		{
+			smokeTransform.gameObject.SetActive(false);
+		}
 		cashTransform.localPosition = Vector3.zero;
 
 		if (lifeEmmiter != null)
@@ -82,6 +85,11 @@ public class life_line : MonoBehaviour
 
 	public bool setDamage(float damage) // отведем жизни у врага 
 	{
+		// An enemy already killed, by another hit in the same frame, is not killed again.
+		if (life <= 0)
+		{
+			return false;
+		}
 		// Если урон больше живы, общую статистику урона увеличиваем на все жизни врага
 		// В противном случае на урон
 		// Общая стастика урона нужна для переключения гениальности врагов(после каких нанесенных урона, гениальность меняется)
@@ -107,7 +115,7 @@ public class life_line : MonoBehaviour
 			float scale = life / life0;
 			curLifeTransform.localScale = new Vector3(scale, 1, 1);
 
-			if (scale < 0.8f) // Если полоска жизни меньше 80%, то отображаем дым (дым на самом кораблике)и отображаем тайл дыма
+			if (scale < 0.8f && lifeEmmiter != null) // Если полоска жизни меньше 80%, то отображаем дым (дым на самом кораблике)и отображаем тайл дыма
 			{
 				smokeTransform.gameObject.SetActive(true);
 
@@ -119,7 +127,7 @@ public class life_line : MonoBehaviour
 		}
 		else // если корабль умер
 		{
-			// Dead enemies are clamped to 0 so a second hit adds nothing more to totalDMG.
+			// Dead enemies are clamped to 0, so a later hit returns at once.
 			life = 0;
 			
 			if (enemy_controller != null)

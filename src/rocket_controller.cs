@@ -297,8 +297,8 @@ public class rocket_controller : MonoBehaviour
             {
                 current = tank_controller.currentTanks[i];
                 // Each axis is checked against ±r before the circle test, so most enemies are
-                // dropped with no multiplication.
-                if(current.position.x - cashTransform.position.x > -r )
+                // dropped with no multiplication. A null entry is skipped.
+                if(current != null && current.position.x - cashTransform.position.x > -r )
                 {
                 	if(current.position.x - cashTransform.position.x < r)
                 	{

@@ -48,8 +48,10 @@ public class settings_menu_controller : MonoBehaviour {
 
             PrefManager.SetPref(PrefManager.SoundMusic, 0);
 
-            // Find throws if no "Sound Track" object is present, unlike the null check in Start.
-            GameObject.Find("Sound Track").GetComponent<AudioSource>().enabled = false;
+            GameObject mainSoundSourceObject = GameObject.Find("Sound Track");
+            if (mainSoundSourceObject != null) {
+                mainSoundSourceObject.GetComponent<AudioSource>().enabled = false;
+            }
 
             return;
         }
@@ -60,7 +62,10 @@ public class settings_menu_controller : MonoBehaviour {
 
             PrefManager.SetPref(PrefManager.SoundMusic, 1);
 
-            GameObject.Find("Sound Track").GetComponent<AudioSource>().enabled = true;
+            GameObject mainSoundSourceObject = GameObject.Find("Sound Track");
+            if (mainSoundSourceObject != null) {
+                mainSoundSourceObject.GetComponent<AudioSource>().enabled = true;
+            }
 
             return;
         }

@@ -25,14 +25,14 @@ public class shadow : MonoBehaviour
     bool isInit = false;
 	// Use this for initialization
 	void Start () {
-		// Start skips setup when Init already ran, so the shadow is created once. Start never sets
-		// isInit, so a later Init call would build a second shadow child.
+		// Start skips setup when Init already ran, and marks it done, so the shadow is created once.
 		if(!isInit)
         {
             cashTransform = transform;
             shadowDistToWorld = shadowDist;
             shadowDistToWorld += zShadowDist;
             createShadow();
+            isInit = true;
         }
 	}
 

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Advertisements;
@@ -238,6 +239,16 @@ public class LevelUiTests : EngineTest
         Assert.False(shop.gameObject.activeSelf);
         Assert.False(GameBonusMenuController.isGameBonusMenuActive);
         Assert.True(GameParametrs.ISPLAY);
+
+        // A shop open before the level's start, where the comma is the decimal mark, still offers
+        // the top-up panel when short.
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        GameBonusMenuController early = BonusShop(controls);
+        early.gameObject.SetActive(true);
+        Assert.Equal("0,99$", early.itemDonate[0].moneyText.text);
+        early.GetDamageForMoney();
+        Assert.True(early.transform.Find("Magazine_donate").gameObject.activeSelf);
+        Assert.False(early.transform.Find("Magazine_bonus").gameObject.activeSelf);
     }
 
     // ---- J43 ad offers in play -------------------------------------------------------------
@@ -568,6 +579,17 @@ public class LevelUiTests : EngineTest
         for (int i = 0; i < 10; i++) Touch(1280, 0, TouchPhase.Moved);
         Assert.Equal(1000 - 360 * 1280f / 720, -s.MainCamera.transform.position.x, 1);
         Assert.Equal(600 - 360, s.MainCamera.transform.position.y, 1);
+    }
+
+    [Fact]
+    public void CameraLowersTheFrameTargetOnSlowFramesAfterALongSmoothRun()
+    {
+        PrefManager.SetPref(PrefManager.UnlockLevel, 1);
+        new LevelScene(0, 0);
+        EngineHost.RunFor(60f, 1f / 120);
+        int smooth = fps_Controller.GetTargetFPS();
+        EngineHost.RunFor(2f, 1f / 20);
+        Assert.True(fps_Controller.GetTargetFPS() < smooth);
     }
 
     // ---- J39 win ------------------------------------------------------------------------------

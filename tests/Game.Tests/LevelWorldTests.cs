@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml;
@@ -17,7 +18,9 @@ public class LevelWorldTests : EngineTest
     public void J29_StageLoadsLivesMoneyButtonsAndScaledEnemies()
     {
         PrefManager.SetPref(PrefManager.UnlockTowerID, 2);
+        PrefManager.SetPref(PrefManager.PlayerBonus, 0, 20f);
         GameParametrs.DIFFICULT = 1;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         LevelScene s = new LevelScene(0, 0);
         Frames(1);
 
@@ -29,6 +32,10 @@ public class LevelWorldTests : EngineTest
         Assert.Equal("100", s.TowerButtons[0].priceText.GetComponent<UnityEngine.UI.Text>().text);
         Assert.True(s.TowerButtons[2].ico.activeSelf);
         Assert.False(s.TowerButtons[3].ico.activeSelf);
+        // The fire speed bonus reaches every tower type but 2 and 4.
+        Assert.Equal(1.5f * 1.2f, level_loader.towerParametrs[0][0].vFire, 3);
+        Assert.Equal(2f, level_loader.towerParametrs[2][0].vFire, 3);
+        Assert.Equal(2f, level_loader.towerParametrs[4][0].vFire, 3);
     }
 
     [Fact]
@@ -93,8 +100,11 @@ public class LevelWorldTests : EngineTest
         Transform second = tank_controller.currentTanks.Single();
         Assert.False(second.GetComponent<enemies_controller>().lifeLine_controller.setDamage(1000));
         Assert.False(second.gameObject.activeSelf);
+        // a second hit in the same frame pays and counts nothing more
+        Assert.False(second.GetComponent<enemies_controller>().lifeLine_controller.setDamage(1000));
         Assert.Equal("258", s.Money.text);
         Assert.Equal(10, PrefManager.GetIntPref(PrefManager.NumEnemiseDestroy));
+        Assert.Equal(10, life_line.numEnemiesDestroy);
 
         interface_controller.life = 1;
         Assert.True(RunUntil(() => s.LoseMenu.activeSelf, 12));

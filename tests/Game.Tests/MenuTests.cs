@@ -386,13 +386,15 @@ public class MenuTests : EngineTest
     [Fact]
     public void J19_ShareButtonHidesOnceIsShareExists()
     {
+        PrefManager.SetPref(PrefManager.UnlockLevel, 3);
         GameObject shown = Make("Share", typeof(ShareButton));
         Frames(1);
-        PrefManager.SetPref(PrefManager.IsShare, 1);
+        shown.GetComponent<ShareButton>().EarnMoney();
         GameObject hidden = Make("Share", typeof(ShareButton));
         Frames(1);
         Assert.True(shown.activeSelf);
         Assert.False(hidden.activeSelf);
+        Assert.Equal(3, PrefManager.GetIntPref(PrefManager.UnlockLevel));
     }
 
     [Fact]

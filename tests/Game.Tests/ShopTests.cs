@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.SceneManagement;
@@ -338,7 +339,10 @@ public class ShopTests : EngineTest
 
         TreeElement unlock = towers[1].magazineElement[0], speed = towers[1].magazineElement[1];
         Assert.False(speed.activeState.activeSelf);
+        // A charge picked before the node is not bought by a second press on the reset button.
+        bonuses.bonusButton[0].Call();
         Press(unlock);
+        buy.Buy();
         Assert.Equal("1000", mc.moneyTextUnStatic.text);
         Assert.Equal(1, PrefManager.GetIntPref(PrefManager.TowerBonus, 1, 0));
         Assert.True(speed.activeState.activeSelf);
@@ -450,6 +454,14 @@ public class ShopTests : EngineTest
         Assert.Equal("112.5", Value(d[2].type_7_damageText));
         Assert.Equal("120", Value(d[2].type_7_radiusText));
         Assert.Equal("1.2", Value(d[2].type_7_timeReactionText));
+
+        // The dot decimals of towers_info read the same where the comma is the decimal mark.
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        d[0].towerId = 0;
+        foreach (MagazineItemDescription item in d) { item.gameObject.SetActive(false); item.gameObject.SetActive(true); }
+        Assert.Equal("1,5", Value(d[0].type_0_asText));
+        Assert.Equal("1,5", Value(d[1].type_3_timeReactionText));
+        Assert.Equal("1,2", Value(d[2].type_7_timeReactionText));
     }
 
     [Fact]
@@ -537,6 +549,12 @@ public class ShopTests : EngineTest
         donate.SetXpItems();
         Assert.False(donate.xpItemDonate[1].activeSelf);
         Assert.True(donate.xpItemDonate[2].activeSelf);
+
+        // Without store prices the dot price of donate.xml is shown, in the player's decimal mark.
+        PrefManager.SetPref(PrefManager.stringItemDonate, 6, "ERROR");
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        donate.LoadXMLdonateInfo();
+        Assert.Equal("0,99$", donate.itemDonate[0].moneyText.text);
     }
 
     [Fact]
