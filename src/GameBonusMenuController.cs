@@ -30,8 +30,8 @@ public class GameBonusMenuController : MonoBehaviour
     public List<GameBonusMagazineItem> item;
 
     /// <summary>
-    /// Loads shop data once per instance; the flag is shared with OnEnable, so whichever runs first
-    /// does the loading and looks up the two panels used when the balance is too low.
+    /// Loads shop data once per instance, from here or from OnEnable, whichever runs first, and
+    /// looks up the two panels used when the balance is too low.
     /// </summary>
     public void LoadParametrs()
     {
@@ -51,18 +51,7 @@ public class GameBonusMenuController : MonoBehaviour
 
     void OnEnable()
     {
-        if (isLoadParametr == false)
-        {
-            LoadXMLbonusInfo();
-            LoadXMLdonateInfo();
-
-            magazineMoney = PrefManager.GetIntPref(PrefManager.MagazineMoney);
-            magazineMoneyText.text = magazineMoney.ToString();
-            isLoadParametr = true;
-
-            magazineDonate = this.transform.Find("Magazine_donate").gameObject;
-            magazineBonus = this.transform.Find("Magazine_bonus").gameObject;
-        }
+        LoadParametrs();
         isGameBonusMenuActive = true;
         firstTouch = true;
         // If the play object is already active when the menu opens, closing leaves the game
