@@ -5,7 +5,7 @@ using Xunit;
 public class BootTests : EngineTest
 {
     [Fact]
-    public void J1_LoadGameAppliesSavedSettingsAndFadesIntoMainMenu()
+    public void LoadGameAppliesSavedSettingsAndFadesIntoMainMenu()
     {
         PrefManager.SetPref(PrefManager.SoundMusic, 0);
         PrefManager.SetPref(PrefManager.MagazineExpirienceLevel, 2);

@@ -139,7 +139,7 @@ public class LevelMapTests : EngineTest
     }
 
     [Fact]
-    public void J6_MapUnlocksSavedProgressMarksNextStageAndShowsStars()
+    public void MapUnlocksSavedProgressMarksNextStageAndShowsStars()
     {
         PrefManager.SetPref(PrefManager.UnlockLevel, 1);
         PrefManager.SetPref(PrefManager.UnlockStage, 0);
@@ -171,7 +171,7 @@ public class LevelMapTests : EngineTest
     }
 
     [Fact]
-    public void J6_NoProgressOpensOnlyTheFirstStage_UnrealNeedsLevels0To4ClearedOnNormalOrHard()
+    public void NoProgressOpensOnlyTheFirstStage_UnrealNeedsLevels0To4ClearedOnNormalOrHard()
     {
         BuildScene();
         Frames(1);
@@ -212,7 +212,7 @@ public class LevelMapTests : EngineTest
     }
 
     [Fact]
-    public void J7_ClicksOpenUnlockedNodesPickStagesAndShowRecords()
+    public void ClicksOpenUnlockedNodesPickStagesAndShowRecords()
     {
         PrefManager.SetPref(PrefManager.UnlockLevel, 1);
         PrefManager.SetPref(PrefManager.UnlockStage, 0);
@@ -265,7 +265,7 @@ public class LevelMapTests : EngineTest
     }
 
     [Fact]
-    public void J8_PlayGoesToShopOrPreload_ResumeShowsForItsAutosave_BackLeavesToMainMenu()
+    public void PlayGoesToShopOrPreload_ResumeShowsForItsAutosave_BackLeavesToMainMenu()
     {
         // First run: the shop; once it was visited: the autosave goes and preload follows.
         BuildPopup();
@@ -307,7 +307,7 @@ public class LevelMapTests : EngineTest
     }
 
     [Fact]
-    public void J12_RatePanelShowsOnceToASignedInPlayerAndRateOpensTheStore()
+    public void RatePanelShowsOnceToASignedInPlayerAndRateOpensTheStore()
     {
         Make("GPS", typeof(GPSManager));
         Frames(2);

@@ -61,7 +61,7 @@ public class LevelUiTests : EngineTest
     // ---- J38 pause menu ------------------------------------------------------------------
 
     [Fact]
-    public void J38_PauseMenuPausesResumesMutesGivesAdBonusAndRestarts()
+    public void PauseMenuPausesResumesMutesGivesAdBonusAndRestarts()
     {
         Advertisement.Initialize("game");
         PrefManager.SetPref(PrefManager.UnlockLevel, 1);
@@ -193,7 +193,7 @@ public class LevelUiTests : EngineTest
     }
 
     [Fact]
-    public void J42_BonusShopBuysLivesAndMoneyWithCoinsOrAdsAndOffersDonateWhenShort()
+    public void BonusShopBuysLivesAndMoneyWithCoinsOrAdsAndOffersDonateWhenShort()
     {
         Advertisement.Initialize("game");
         PrefManager.SetPref(PrefManager.UnlockLevel, 1);
@@ -265,7 +265,7 @@ public class LevelUiTests : EngineTest
     }
 
     [Fact]
-    public void J43_AddLifeShowsAt15LivesAndAddMoneyAtWave1AndTheirAdsPay()
+    public void AddLifeShowsAt15LivesAndAddMoneyAtWave1AndTheirAdsPay()
     {
         Advertisement.Initialize("game");
         Transform panel = Hud();
@@ -354,7 +354,7 @@ public class LevelUiTests : EngineTest
     }
 
     [Fact]
-    public void J45_RewardGivesTheDaysBonusBetween24And48HoursAndCloses()
+    public void RewardGivesTheDaysBonusBetween24And48HoursAndCloses()
     {
         PrefManager.SetPref(PrefManager.DaysPlay, 2);
         PrefManager.SetPref(PrefManager.LastDateVisit, HoursAgo(30));
@@ -415,7 +415,7 @@ public class LevelUiTests : EngineTest
     }
 
     [Fact]
-    public void J46_ArenaInvitesTheDayAfterAVisitShowsDaysAndPlayGoesToTheShop()
+    public void ArenaInvitesTheDayAfterAVisitShowsDaysAndPlayGoesToTheShop()
     {
         PrefManager.SetPref(PrefManager.UnlockLevel, 2);
         PrefManager.SetPref(PrefManager.DaysPlay, 3);
@@ -535,7 +535,7 @@ public class LevelUiTests : EngineTest
     static void Touch(float x, float y, TouchPhase phase) { Input.SetTouches(new Touch { position = new Vector2(x, y), phase = phase }); Frames(); }
 
     [Fact]
-    public void J37_HudFollowsPlayAndControlsPauseSpeedStartWavesMenuAndCameraDrag()
+    public void HudFollowsPlayAndControlsPauseSpeedStartWavesMenuAndCameraDrag()
     {
         PrefManager.SetPref(PrefManager.UnlockLevel, 1);
         GameParametrs.DIFFICULT = 1;
@@ -595,7 +595,7 @@ public class LevelUiTests : EngineTest
     // ---- J39 win ------------------------------------------------------------------------------
 
     [Fact]
-    public void J39_CampaignWinSavesXpCoinsScoreUnlockTowersAndTheBarEndsAtTheSavedXp()
+    public void CampaignWinSavesXpCoinsScoreUnlockTowersAndTheBarEndsAtTheSavedXp()
     {
         Advertisement.Initialize("game");
         PrefManager.SetPref(PrefManager.UnlockLevel, 0);
@@ -727,7 +727,7 @@ public class LevelUiTests : EngineTest
     // ---- J40 lose, J41 autosave --------------------------------------------------------------
 
     [Fact]
-    public void J40_LosingOffersASecondLifeByAdOnceThenRestartGoesToTheShop()
+    public void LosingOffersASecondLifeByAdOnceThenRestartGoesToTheShop()
     {
         Advertisement.Initialize("game");
         PrefManager.SetPref(PrefManager.UnlockLevel, 1);
@@ -788,7 +788,7 @@ public class LevelUiTests : EngineTest
     }
 
     [Fact]
-    public void J41_AutosaveAtWave5BringsBackWaveMoneyLivesAndTowersThroughLoadAutoSave()
+    public void AutosaveAtWave5BringsBackWaveMoneyLivesAndTowersThroughLoadAutoSave()
     {
         PrefManager.SetPref(PrefManager.UnlockLevel, 1);
         GameParametrs.DIFFICULT = 1;
@@ -831,7 +831,7 @@ public class LevelUiTests : EngineTest
     // ---- J44 tutorial ----------------------------------------------------------------------------
 
     [Fact]
-    public void J44_FirstRunShowsTheLessonAndHandAndMarksHintsAsATowerIsPlacedOpenedAndUpgraded()
+    public void FirstRunShowsTheLessonAndHandAndMarksHintsAsATowerIsPlacedOpenedAndUpgraded()
     {
         GameParametrs.DIFFICULT = 1;
         PrefManager.SetPref(PrefManager.UnlockTowerID, 1);

@@ -15,7 +15,7 @@ public class LevelWorldTests : EngineTest
     }
 
     [Fact]
-    public void J29_StageLoadsLivesMoneyButtonsAndScaledEnemies()
+    public void StageLoadsLivesMoneyButtonsAndScaledEnemies()
     {
         PrefManager.SetPref(PrefManager.UnlockTowerID, 2);
         PrefManager.SetPref(PrefManager.PlayerBonus, 0, 20f);
@@ -39,7 +39,7 @@ public class LevelWorldTests : EngineTest
     }
 
     [Fact]
-    public void J30_WavesSpawnAdvanceAutosaveAndWin()
+    public void WavesSpawnAdvanceAutosaveAndWin()
     {
         LevelScene s = new LevelScene(0, 0);
         RunFor(3);
@@ -68,7 +68,7 @@ public class LevelWorldTests : EngineTest
     }
 
     [Fact]
-    public void J31_EnemyFollowsRoadCostsLifeDiesForMoneyAndLoses()
+    public void EnemyFollowsRoadCostsLifeDiesForMoneyAndLoses()
     {
         PrefManager.SetPref(PrefManager.NumEnemiseDestroy, 9);
         Vector3[] bend = { new Vector3(-300, 0), new Vector3(0, 0), new Vector3(300, 75) };
@@ -113,7 +113,7 @@ public class LevelWorldTests : EngineTest
     }
 
     [Fact]
-    public void J47_DeathBangEndsWithItsClipAndTrailPiecesFadeAndAreReused()
+    public void DeathBangEndsWithItsClipAndTrailPiecesFadeAndAreReused()
     {
         LevelScene s = new LevelScene(0, 0);
         Frames(1);
@@ -151,7 +151,7 @@ public class LevelWorldTests : EngineTest
     }
 
     [Fact]
-    public void J29_EnemyLivesScaleByDifficultyEqualizerBonusStageAndArenaDays()
+    public void EnemyLivesScaleByDifficultyEqualizerBonusStageAndArenaDays()
     {
         // level_0_0 / level_0_-1: lives 60, max 1.2, percent 0.1, unreal 1.6, champion 2
         Assert.Equal(60 * (0.05f + 1.2f - 0.1f), FirstEnemyLives(0, 0, 1), 3);
@@ -165,7 +165,7 @@ public class LevelWorldTests : EngineTest
     }
 
     [Fact]
-    public void J29_TowersSavedAfterThePreviousStageComeBackInTheirPlaces()
+    public void TowersSavedAfterThePreviousStageComeBackInTheirPlaces()
     {
         PrefManager.SetPref(PrefManager.TowerNumAfterStage, 3, 0, 2);
         int[,] saved = { { 1, 2, 120, -80 }, { 5, 0, -200, 100 } };
@@ -188,7 +188,7 @@ public class LevelWorldTests : EngineTest
     }
 
     [Fact]
-    public void J29_EveryShippedStageLoadsAndFollowsTheWaveRules()
+    public void EveryShippedStageLoadsAndFollowsTheWaveRules()
     {
         string[] files = Directory.GetFiles(Path.Combine(Resources.Root, "level_info"), "level_*.xml");
         Assert.Equal(11 * 2 + 7 + 3, files.Length);
@@ -211,7 +211,7 @@ public class LevelWorldTests : EngineTest
     }
 
     [Fact]
-    public void J29_AutosaveResumesAtItsWaveWithItsLivesMoneyDifficultyAndTowers()
+    public void AutosaveResumesAtItsWaveWithItsLivesMoneyDifficultyAndTowers()
     {
         PrefManager.SetPref(PrefManager.AutoSaveIdLevel, 0);
         PrefManager.SetPref(PrefManager.AutoSaveIdStage, 0);
@@ -244,7 +244,7 @@ public class LevelWorldTests : EngineTest
     }
 
     [Fact]
-    public void J31_PlanesAndShipsTakeTheirLinesAndTanksAlternateRoadVariants()
+    public void PlanesAndShipsTakeTheirLinesAndTanksAlternateRoadVariants()
     {
         LevelScene s = new LevelScene(0, 0);
         GameObject variant = new GameObject("1");

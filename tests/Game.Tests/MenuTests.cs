@@ -40,7 +40,7 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
-    public void J2_MainMenuPanelsLinkEscapeQuitAndContinue()
+    public void MainMenuPanelsLinkEscapeQuitAndContinue()
     {
         Animator fadeAnimator = FadeWithClip(out FadeController fade);
         main_menu_controller menu = Panel<main_menu_controller>(out Animator canvas);
@@ -83,7 +83,7 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
-    public void J3_SettingsSaveMusicAndEffectsAndSwitchTheSoundTrack()
+    public void SettingsSaveMusicAndEffectsAndSwitchTheSoundTrack()
     {
         AudioSource track = Add<AudioSource>("Sound Track");
         track.enabled = false;
@@ -134,7 +134,7 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
-    public void J4_AboutLinksOpenTheirPagesAndBackClosesThePanel()
+    public void AboutLinksOpenTheirPagesAndBackClosesThePanel()
     {
         AboutMenuController about = Panel<AboutMenuController>(out Animator canvas);
         about.canvas = canvas;
@@ -153,7 +153,7 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
-    public void J5_CloudLoadShowsTheWaitPanelOnlyWhenSignedIn()
+    public void CloudLoadShowsTheWaitPanelOnlyWhenSignedIn()
     {
         cloud_menu_controller cloud = Panel<cloud_menu_controller>(out Animator canvas);
         cloud.canvas = canvas;
@@ -181,7 +181,7 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
-    public void J9_ChooseSceneCountsVisitsShowsItsHintOnceAndEscapeLeaves()
+    public void ChooseSceneCountsVisitsShowsItsHintOnceAndEscapeLeaves()
     {
         InterfaceChooseScene Scene(out Transform lesson, out Animator popup)
         {
@@ -215,7 +215,7 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
-    public void J10_DifficultyButtonsSetAndSave_SwitcherShowsTheUnlockedSet()
+    public void DifficultyButtonsSetAndSave_SwitcherShowsTheUnlockedSet()
     {
         Image[] plain = new Image[5], check = new Image[5];
         DifficultMenu Menu()
@@ -273,7 +273,7 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
-    public void J11_ChampionButtonHidesBelowLevel4ElseReportsTheSummedScores()
+    public void ChampionButtonHidesBelowLevel4ElseReportsTheSummedScores()
     {
         SignIn();
         GameObject none = Make("Champion", typeof(ChampionButtonController));
@@ -296,7 +296,7 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
-    public void J13_PreloadShowsAnAdEverySecondLoadThenActivatesTheChosenScene()
+    public void PreloadShowsAnAdEverySecondLoadThenActivatesTheChosenScene()
     {
         Make("Ads", typeof(AD_Controller));
         Frames(1);
@@ -333,7 +333,7 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
-    public void J17_EffectsPlayARandomClipOfTheirContainerOrStayMuted()
+    public void EffectsPlayARandomClipOfTheirContainerOrStayMuted()
     {
         GameObject go = new GameObject("Bang");
         go.SetActive(false);
@@ -362,7 +362,7 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
-    public void J18_ActivateHoldsTheNormalRateThenUpdateDropsToTheScenesSavingRate()
+    public void ActivateHoldsTheNormalRateThenUpdateDropsToTheScenesSavingRate()
     {
         Make("fps", typeof(fps_Controller));
         FadeController fade = Make("Fade", typeof(Animator), typeof(FadeController)).GetComponent<FadeController>();
@@ -384,7 +384,7 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
-    public void J19_ShareButtonHidesOnceIsShareExists()
+    public void ShareButtonHidesOnceIsShareExists()
     {
         PrefManager.SetPref(PrefManager.UnlockLevel, 3);
         GameObject shown = Make("Share", typeof(ShareButton));
@@ -398,7 +398,7 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
-    public void J20_ScreenshootWritesOneValidPngOfTheCameraSizeAFrame()
+    public void ScreenshootWritesOneValidPngOfTheCameraSizeAFrame()
     {
         string dir = Path.Combine(Path.GetTempPath(), "shots-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(Path.Combine(dir, "Render"));

@@ -25,7 +25,7 @@ public class ServiceTests : EngineTest
     }
 
     [Fact]
-    public void J14_AdControllerStartsAdsAndTheOnlineSignShows()
+    public void AdControllerStartsAdsAndTheOnlineSignShows()
     {
         Add<AD_Controller>("AD_Controller").AD_ID = "1000000";
         InternetConnectController sign = OnlineSign();
@@ -38,7 +38,7 @@ public class ServiceTests : EngineTest
     }
 
     [Fact]
-    public void J14_OfflineSignWhenNoAdIsReadyOrAfterAnAdCrash()
+    public void OfflineSignWhenNoAdIsReadyOrAfterAnAdCrash()
     {
         Add<AD_Controller>("AD_Controller");
         Advertisement.TestNotReady = true;
@@ -62,7 +62,7 @@ public class ServiceTests : EngineTest
     }
 
     [Fact]
-    public void J15_GpsManagerSignsInAndReportsReachTheService()
+    public void GpsManagerSignsInAndReportsReachTheService()
     {
         Add<GPSManager>("GPSManager");
         Frames(2);
@@ -80,7 +80,7 @@ public class ServiceTests : EngineTest
     }
 
     [Fact]
-    public void J15_WithoutSignInNothingIsReportedButGamesStillCount()
+    public void WithoutSignInNothingIsReportedButGamesStillCount()
     {
         PlayGamesPlatform.TestSignInFails = true;
         Add<GPSManager>("GPSManager");
@@ -99,7 +99,7 @@ public class ServiceTests : EngineTest
     }
 
     [Fact]
-    public void J16_LabelsGetTheTextAndFontOfTheirKey()
+    public void LabelsGetTheTextAndFontOfTheirKey()
     {
         Text towerName = Add<Text>("name");
         towerName.gameObject.AddComponent<Localization>().name = "tower_2_name";
@@ -131,7 +131,7 @@ public class ServiceTests : EngineTest
     }
 
     [Fact]
-    public void J26_PurchasesPayNothingWithoutAStoreOrWithARefusedReceipt()
+    public void PurchasesPayNothingWithoutAStoreOrWithARefusedReceipt()
     {
         PrefManager.SetPref(PrefManager.MagazineMoney, 500);
         PrefManager.SetPref(PrefManager.MagazineExpirienceLevel, 3);
@@ -169,7 +169,7 @@ public class ServiceTests : EngineTest
     }
 
     [Fact]
-    public void J26_DonateTestFailsItsKeyCheckAndGrantsNothing()
+    public void DonateTestFailsItsKeyCheckAndGrantsNothing()
     {
         PayingStore();
         PrefManager.SetPref(PrefManager.MagazineMoney, 500);

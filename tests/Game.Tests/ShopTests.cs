@@ -255,7 +255,7 @@ public class ShopTests : EngineTest
     static string Value(Text stat) { return stat.transform.GetChild(0).GetComponent<Text>().text; }
 
     [Fact]
-    public void J21_FirstVisitSeedsTheShopFromItsDataAndPassesToPreLoad()
+    public void FirstVisitSeedsTheShopFromItsDataAndPassesToPreLoad()
     {
         for (int i = 0; i < 7; i++) PrefManager.SetPref(PrefManager.stringItemDonate, i, "ERROR");
         PrefManager.SetPref(PrefManager.AutoSaveIdLevel, 3);
@@ -295,7 +295,7 @@ public class ShopTests : EngineTest
     }
 
     [Fact]
-    public void J21_LaterVisitShowsTheAdviceOnceAndEscapeGoesBackToTheMap()
+    public void LaterVisitShowsTheAdviceOnceAndEscapeGoesBackToTheMap()
     {
         Prefs(500, 2);
         PrefManager.SetPref(PrefManager.UnlockLevel, 1);
@@ -312,7 +312,7 @@ public class ShopTests : EngineTest
     }
 
     [Fact]
-    public void J21_ImpossibleXpLevelIsResetOnLoad()
+    public void ImpossibleXpLevelIsResetOnLoad()
     {
         Prefs(99999, 150);
         Build();
@@ -325,7 +325,7 @@ public class ShopTests : EngineTest
     }
 
     [Fact]
-    public void J22_TreeNodesAreBoughtWithCoinsAndXpLevelAndSaveWhatTheLevelsRead()
+    public void TreeNodesAreBoughtWithCoinsAndXpLevelAndSaveWhatTheLevelsRead()
     {
         Prefs(2000, 2);
         PrefManager.SetPref(PrefManager.UnlockLevel, 2);
@@ -375,7 +375,7 @@ public class ShopTests : EngineTest
     }
 
     [Fact]
-    public void J22_BuyingAPlaneNodeKeepsTowerPageZerosChoiceForTheNextVisit()
+    public void BuyingAPlaneNodeKeepsTowerPageZerosChoiceForTheNextVisit()
     {
         Prefs(5000, 1);
         Build();
@@ -395,7 +395,7 @@ public class ShopTests : EngineTest
     }
 
     [Fact]
-    public void J23_InfoPanelShowsTowerAndSkillStatsFromTowersInfo()
+    public void InfoPanelShowsTowerAndSkillStatsFromTowersInfo()
     {
         PrefManager.SetPref(PrefManager.TowerDamageBonus, 3, 15f);
         PrefManager.SetPref(PrefManager.TowerAttackSpeedBonus, 3, 50f);
@@ -465,7 +465,7 @@ public class ShopTests : EngineTest
     }
 
     [Fact]
-    public void J24_DamageChargeIsBoughtWithCoinsOrForAnAd()
+    public void DamageChargeIsBoughtWithCoinsOrForAnAd()
     {
         Prefs(1000, 1);
         Build();
@@ -497,7 +497,7 @@ public class ShopTests : EngineTest
     }
 
     [Fact]
-    public void J25_PlayerUpgradeRisesByItsStepDoublesItsPriceAndStopsAtItsCap()
+    public void PlayerUpgradeRisesByItsStepDoublesItsPriceAndStopsAtItsCap()
     {
         Prefs(6300, 1);
         Build();
@@ -524,7 +524,7 @@ public class ShopTests : EngineTest
     }
 
     [Fact]
-    public void J26_DonatePageHidesOwnedItemsAndOffersTheXpPackForTheLevel()
+    public void DonatePageHidesOwnedItemsAndOffersTheXpPackForTheLevel()
     {
         Prefs(100, 7);
         for (int i = 0; i < 7; i++) PrefManager.SetPref(PrefManager.stringItemDonate, i, "EUR " + i);
@@ -558,7 +558,7 @@ public class ShopTests : EngineTest
     }
 
     [Fact]
-    public void J27_TabsShowOnePageAndTheXpHintShowsOnce()
+    public void TabsShowOnePageAndTheXpHintShowsOnce()
     {
         Prefs(100, 1);
         Build();
@@ -602,7 +602,7 @@ public class ShopTests : EngineTest
     }
 
     [Fact]
-    public void J28_PlayGoesToPreLoadAndTheArenaKeepsTheVisitDate()
+    public void PlayGoesToPreLoadAndTheArenaKeepsTheVisitDate()
     {
         Prefs(1234, 6);
         PreLoadSceneController.idLevel = -1;

@@ -112,7 +112,7 @@ public class WeaponTests : EngineTest
     }
 
     [Fact]
-    public void J32_DraggingATowerButtonToAFreePointBuildsItThereForItsPrice()
+    public void DraggingATowerButtonToAFreePointBuildsItThereForItsPrice()
     {
         Level();
         Assert.Equal("325", s.Money.text);
@@ -128,7 +128,7 @@ public class WeaponTests : EngineTest
     }
 
     [Fact]
-    public void J32_OverALevelColliderAnotherTowerOrWithoutMoneyTheIconIsRedAndATapBuildsNothing()
+    public void OverALevelColliderAnotherTowerOrWithoutMoneyTheIconIsRedAndATapBuildsNothing()
     {
         Level();
         GameObject wall = new GameObject("wall") { tag = "level" };
@@ -163,7 +163,7 @@ public class WeaponTests : EngineTest
     }
 
     [Fact]
-    public void J32_BombAirStrikeAndRocketHelpArePlacedByDragAndTheStrikesReload()
+    public void BombAirStrikeAndRocketHelpArePlacedByDragAndTheStrikesReload()
     {
         Level();
         interface_controller.setMoney(1000);
@@ -211,7 +211,7 @@ public class WeaponTests : EngineTest
     }
 
     [Fact]
-    public void J33_RocketTowerHitsOnlyTheEnemyInItsRadiusAndEarnsAStar()
+    public void RocketTowerHitsOnlyTheEnemyInItsRadiusAndEarnsAStar()
     {
         Level();
         Transform far = Enemy(0, new Vector3(-250, 0));
@@ -237,7 +237,7 @@ public class WeaponTests : EngineTest
     }
 
     [Fact]
-    public void J33_FrostTowerSlowsTheEnemyInItsRadiusOnly()
+    public void FrostTowerSlowsTheEnemyInItsRadiusOnly()
     {
         Level();
         Transform slowed = Enemy(0, new Vector3(-60, 0), speed: 1);
@@ -249,7 +249,7 @@ public class WeaponTests : EngineTest
     }
 
     [Fact]
-    public void J33_FlameTowerBurnsEveryEnemyInItsConeAndNothingElse()
+    public void FlameTowerBurnsEveryEnemyInItsConeAndNothingElse()
     {
         Level();
         Transform[] cone = { Enemy(0, new Vector3(80, 0)), Enemy(2, new Vector3(130, 10)) };
@@ -261,7 +261,7 @@ public class WeaponTests : EngineTest
     }
 
     [Fact]
-    public void J33_LightningBeamChainsFromItsTargetToASecondEnemy()
+    public void LightningBeamChainsFromItsTargetToASecondEnemy()
     {
         Level();
         Transform target = Enemy(0, new Vector3(150, 0));
@@ -275,7 +275,7 @@ public class WeaponTests : EngineTest
     }
 
     [Fact]
-    public void J34_ClickingATowerOpensItsMenuToSpendAStarUpgradeAndSell()
+    public void ClickingATowerOpensItsMenuToSpendAStarUpgradeAndSell()
     {
         Level();
         tower_controller tower = Build(0, new Vector3(-200, 100), stars: 1);
@@ -311,7 +311,7 @@ public class WeaponTests : EngineTest
     }
 
     [Fact]
-    public void J34_UpgradeNeedsTheMoneyAndANextLevelAndDamageOnlyTowersKeepSpeedOff()
+    public void UpgradeNeedsTheMoneyAndANextLevelAndDamageOnlyTowersKeepSpeedOff()
     {
         Level();
         tower_menu m = s.TowerMenu;
@@ -342,7 +342,7 @@ public class WeaponTests : EngineTest
     }
 
     [Fact]
-    public void J35_BombDamagesEveryTankAndShipInItsRadiusWhenItsClipEnds()
+    public void BombDamagesEveryTankAndShipInItsRadiusWhenItsClipEnds()
     {
         Level();
         Transform[] hit = { Enemy(0, new Vector3(60, 0)), Enemy(2, new Vector3(-50, 50)) };
@@ -358,7 +358,7 @@ public class WeaponTests : EngineTest
     }
 
     [Fact]
-    public void J35_AirStrikeAndRocketHelpDamageWhatIsInRangeWhenTheirTimersEndWithPercentBonuses()
+    public void AirStrikeAndRocketHelpDamageWhatIsInRangeWhenTheirTimersEndWithPercentBonuses()
     {
         PrefManager.SetPref(PrefManager.PlayerBonus, 1, 10);
         PrefManager.SetPref(PrefManager.PlaneDamageBonus, 0, 20f);
@@ -389,7 +389,7 @@ public class WeaponTests : EngineTest
     }
 
     [Fact]
-    public void J36_DamageBonusDoublesTheTowersDamageForItsTimeThenRestoresItAndCountsDown()
+    public void DamageBonusDoublesTheTowersDamageForItsTimeThenRestoresItAndCountsDown()
     {
         Level();
         SpecialBonusButton bonus = BonusButton(tower_controller.Bonuses.Damage, new Vector3(-550, 300));
@@ -414,7 +414,7 @@ public class WeaponTests : EngineTest
     }
 
     [Fact]
-    public void J36_SpeedBonusDoublesTheFireRateAndAnEmptyButtonDoesNothing()
+    public void SpeedBonusDoublesTheFireRateAndAnEmptyButtonDoesNothing()
     {
         PrefManager.SetPref(PrefManager.BonusAS, 1);
         Level();
