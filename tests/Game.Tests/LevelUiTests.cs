@@ -6,7 +6,7 @@ using UnityEngine.Advertisements;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Level play, part 3: HUD and controls, menus, autosave, bonus shop, ad offers, tutorial, reward, arena.</summary>
+/// <summary>Level play: HUD and controls, menus, autosave, bonus shop, ad offers, tutorial, reward, arena.</summary>
 public class LevelUiTests : EngineTest
 {
     // ---- scene pieces ------------------------------------------------------------------
@@ -58,7 +58,7 @@ public class LevelUiTests : EngineTest
         return m;
     }
 
-    // ---- J38 pause menu ------------------------------------------------------------------
+    // ---- pause menu ------------------------------------------------------------------
 
     [Fact]
     public void PauseMenuPausesResumesMutesGivesAdBonusAndRestarts()
@@ -150,7 +150,7 @@ public class LevelUiTests : EngineTest
         Assert.Equal(1f, Time.timeScale);
     }
 
-    // ---- J42 in-game bonus shop ------------------------------------------------------------
+    // ---- in-game bonus shop ------------------------------------------------------------
 
     static game_interface Controls()
     {
@@ -251,7 +251,7 @@ public class LevelUiTests : EngineTest
         Assert.False(early.transform.Find("Magazine_bonus").gameObject.activeSelf);
     }
 
-    // ---- J43 ad offers in play -------------------------------------------------------------
+    // ---- ad offers in play -------------------------------------------------------------
 
     static AddMoneyBonusController AddMoneyOffer(Transform panel)
     {
@@ -336,7 +336,7 @@ public class LevelUiTests : EngineTest
         Assert.False(extra.plus.gameObject.activeSelf);
     }
 
-    // ---- J45 daily reward, J46 arena, J44 tips ---------------------------------------------------
+    // ---- daily reward, arena, tips ---------------------------------------------------
 
     static string HoursAgo(double hours) { return DateTime.Now.AddHours(-hours).ToString(); }
 
@@ -592,7 +592,7 @@ public class LevelUiTests : EngineTest
         Assert.True(fps_Controller.GetTargetFPS() < smooth);
     }
 
-    // ---- J39 win ------------------------------------------------------------------------------
+    // ---- win ------------------------------------------------------------------------------
 
     [Fact]
     public void CampaignWinSavesXpCoinsScoreUnlockTowersAndTheBarEndsAtTheSavedXp()
@@ -724,7 +724,7 @@ public class LevelUiTests : EngineTest
             PrefManager.GetIntPref(PrefManager.MagazineMoney) == 250 + 350, PrefManager.GetIntPref(PrefManager.MagazineExpirienceLevel) == 4 }.Count(b => b));
     }
 
-    // ---- J40 lose, J41 autosave --------------------------------------------------------------
+    // ---- lose, autosave --------------------------------------------------------------
 
     [Fact]
     public void LosingOffersASecondLifeByAdOnceThenRestartGoesToTheShop()
@@ -828,7 +828,7 @@ public class LevelUiTests : EngineTest
         Assert.NotEqual(((int)(level_loader.coefMoney * 575 + 0.5f)).ToString(), s.Win.moneyText.text);
     }
 
-    // ---- J44 tutorial ----------------------------------------------------------------------------
+    // ---- tutorial ----------------------------------------------------------------------------
 
     [Fact]
     public void FirstRunShowsTheLessonAndHandAndMarksHintsAsATowerIsPlacedOpenedAndUpgraded()
