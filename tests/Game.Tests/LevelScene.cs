@@ -3,9 +3,9 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// A level scene as level-world.md §2.1-2.4 describes it, for tests.
+/// A level scene for tests.
 /// <c>new LevelScene(idLevel, idStage)</c> sets PreLoadSceneController.idLevel/idStage, builds the
-/// objects the level scripts look up and adds, in the start order of §2.1: level_factory,
+/// objects the level scripts look up and adds, in the start order: level_factory,
 /// level_loader (tower/bomb/plane/rocket buttons wired), road_controller (on path/road, with
 /// trail_make on path), camera_controller (on the Main Camera). Nothing has started yet: set prefs
 /// and GameParametrs.DIFFICULT first, then run a frame (Frames(1)) and the Starts run in that order.
@@ -107,7 +107,7 @@ public class LevelScene
         TowerMenu.cam = MainCamera.GetComponent<Camera>();
         WireTowerMenu();
 
-        // Start order (§2.1): factory, loader, road, camera.
+        // Start order: factory, loader, road, camera.
         Factory = new GameObject("level_factory").AddComponent<level_factory>();
         GameObject buttons = Child("buttons", UiCanvas);
         Loader = new GameObject("level_loader").AddComponent<level_loader>();
