@@ -1,6 +1,6 @@
 // Stand-in for the purchase receipt checks (namespace UnityEngine.Purchasing.Security).
 // GooglePlayTangle and AppleTangle are the project's own generated key holders that Purchaser.cs:151
-// names; they are on the build gap list and sit here. No key ships and none is made: both hold
+// names; they are not in this repository, so they stand in here. No key ships and none is made: both hold
 // no key (an empty array), so CrossPlatformValidator.Validate always throws IAPSecurityException
 // and no receipt passes.
 using System;
