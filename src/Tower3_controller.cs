@@ -62,7 +62,7 @@ public class tower3_controller : tower_controller
     public override float getDamageUpdateAmount()
     {
         if (level + 1 < level_loader.towerParametrs[type].Count)
-            return level_loader.towerParametrs[type][level + 1].damage * (1 + percentIncreaseForOneXpUpdate * (float)levelXpDamage / 100f) / maxDamage;
+            return level_loader.towerParametrs[type][level + 1].damage * (1 + percentIncreaseForOneXpUpdate * levelXpDamage / 100f) / maxDamage;
         else
             return 0;
     }
@@ -186,7 +186,7 @@ public class tower3_controller : tower_controller
             }
         }
 
-        CountExpirience((float)pow);
+        CountExpirience(pow);
 
         // This must stay after both loops, which read the previous timeShoot.
         timeShoot = 1f / vFire;

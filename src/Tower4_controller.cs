@@ -62,7 +62,7 @@ public class tower4_controller : tower_controller
     {
         // Damage is split across the guns and coefDamage. With 46 damage and 2 guns, each rocket
         // carries 46 / (2 × 2.3) = 10. getDamageAmount multiplies this back.
-        float damageCur = damage / ((float)guns.Count * coefDamage);
+        float damageCur = damage / (guns.Count * coefDamage);
         base.setParameters(rotation, pos, r, damageCur, vFire, vBullet, price, starsCurrent, levelXpDamage, levelXpSpeed, expirience);
     }
 
@@ -195,12 +195,12 @@ public class tower4_controller : tower_controller
 
     public override float getDamageAmount()
     {
-        return damage / maxDamage * coefDamage * (float)guns.Count;
+        return damage / maxDamage * coefDamage * guns.Count;
     }
 
     public override float getDamage0Amount()
     {
-        return damage0 / maxDamage * coefDamage * (float)guns.Count;
+        return damage0 / maxDamage * coefDamage * guns.Count;
     }
 
     public override float getDamageUpdateAmount()
@@ -208,7 +208,7 @@ public class tower4_controller : tower_controller
         // The two (guns.Count × coefDamage) factors cancel, leaving next-level table damage times
         // the experience bonus over maxDamage. Returns 0 at the last level.
         if (level + 1 < level_loader.towerParametrs[type].Count)
-            return level_loader.towerParametrs[type][level + 1].damage / (guns.Count * coefDamage) * (1 + percentIncreaseForOneXpUpdate * (float)levelXpDamage / 100f) / maxDamage * coefDamage * guns.Count;
+            return level_loader.towerParametrs[type][level + 1].damage / (guns.Count * coefDamage) * (1 + percentIncreaseForOneXpUpdate * levelXpDamage / 100f) / maxDamage * coefDamage * guns.Count;
         else
             return 0;
     }

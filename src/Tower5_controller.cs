@@ -40,7 +40,7 @@ public class tower5_controller : tower_controller
     public override float getDamageUpdateAmount()
     {
         if (level + 1 < level_loader.towerParametrs[type].Count)
-            return level_loader.towerParametrs[type][level + 1].damage * (1 + percentIncreaseForOneXpUpdate * (float)levelXpDamage / 100f) / maxDamage;
+            return level_loader.towerParametrs[type][level + 1].damage * (1 + percentIncreaseForOneXpUpdate * levelXpDamage / 100f) / maxDamage;
         else
             return 0;
     }
