@@ -158,10 +158,10 @@ public class flash_bullet : MonoBehaviour
                         Transform flash = level_factory.flashTransform.GetChild(0).GetChild(i);
                         if (flash.gameObject.activeSelf)
                         {
-                            Transform flsah_bullet = flash.GetComponent<flash_bullet>().to;
+                            Transform flashTarget = flash.GetComponent<flash_bullet>().to;
                             if (flash != cashTransform)
                             {
-                                if (flsah_bullet == scanTank)
+                                if (flashTarget == scanTank)
                                 {
                                     if (flash.GetComponent<flash_bullet>().tower == tower)
                                     {
@@ -202,10 +202,10 @@ public class flash_bullet : MonoBehaviour
                         Transform flash = level_factory.flashTransform.GetChild(0).GetChild(i);
                         if (flash.gameObject.activeSelf)
                         {
-                            Transform flsah_bullet = flash.GetComponent<flash_bullet>().to;
+                            Transform flashTarget = flash.GetComponent<flash_bullet>().to;
                             if (flash != cashTransform)
                             {
-                                if (flsah_bullet == scanShip)
+                                if (flashTarget == scanShip)
                                 {
                                     if (flash.GetComponent<flash_bullet>().tower == tower)
                                     {
