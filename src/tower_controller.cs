@@ -201,15 +201,15 @@ public class tower_controller : MonoBehaviour
             }
 
             //------подсказка по начальному меню----
-            Transform tempSpiv = GameObject.Find("Canvas/Panel_up").transform.Find("Panel_Lesson");
-            if (tempSpiv != null)
+            Transform lessonPanel = GameObject.Find("Canvas/Panel_up").transform.Find("Panel_Lesson");
+            if (lessonPanel != null)
             {
-                for (int i = 0; i < tempSpiv.childCount; i++)
+                for (int i = 0; i < lessonPanel.childCount; i++)
                 {
-                    tempSpiv.GetChild(i).gameObject.SetActive(false);
+                    lessonPanel.GetChild(i).gameObject.SetActive(false);
                 }
                 //установка подсказки для башен----------------------
-                tempSpiv.GetChild(10).gameObject.SetActive(true);
+                lessonPanel.GetChild(10).gameObject.SetActive(true);
                 PrefManager.SetPref(PrefManager.IsShowAdviceOpenMenuTowerGameScene, 1);
                 //----------------------------------------------------
             }
@@ -218,15 +218,15 @@ public class tower_controller : MonoBehaviour
         if (type == 1 && !PrefManager.HasPref(PrefManager.IsShowAdviceTower1GameScene) && !PrefManager.HasPref(PrefManager.AutoSaveStageDifficult) && !PrefManager.HasPref(PrefManager.UnlockLevel))
         {
             //------подсказка по начальному меню----
-            Transform tempSpiv = GameObject.Find("Canvas/Panel_up").transform.Find("Panel_Lesson");
-            if (tempSpiv != null)
+            Transform lessonPanel = GameObject.Find("Canvas/Panel_up").transform.Find("Panel_Lesson");
+            if (lessonPanel != null)
             {
-                for (int i = 0; i < tempSpiv.childCount; i++)
+                for (int i = 0; i < lessonPanel.childCount; i++)
                 {
-                    tempSpiv.GetChild(i).gameObject.SetActive(false);
+                    lessonPanel.GetChild(i).gameObject.SetActive(false);
                 }
                 //установка подсказки для башен----------------------
-                tempSpiv.GetChild(7).gameObject.SetActive(true);
+                lessonPanel.GetChild(7).gameObject.SetActive(true);
                 PrefManager.SetPref(PrefManager.IsShowAdviceTower1GameScene, 1);
                 //----------------------------------------------------
             }
@@ -235,15 +235,15 @@ public class tower_controller : MonoBehaviour
         if (type == 2 && !PrefManager.HasPref(PrefManager.IsShowAdviceTower2GameScene) && !PrefManager.HasPref(PrefManager.AutoSaveStageDifficult) && !PrefManager.HasPref(PrefManager.UnlockLevel))
         {
             //------подсказка по начальному меню----
-            Transform tempSpiv = GameObject.Find("Canvas/Panel_up").transform.Find("Panel_Lesson");
-            if (tempSpiv != null)
+            Transform lessonPanel = GameObject.Find("Canvas/Panel_up").transform.Find("Panel_Lesson");
+            if (lessonPanel != null)
             {
-                for (int i = 0; i < tempSpiv.childCount; i++)
+                for (int i = 0; i < lessonPanel.childCount; i++)
                 {
-                    tempSpiv.GetChild(i).gameObject.SetActive(false);
+                    lessonPanel.GetChild(i).gameObject.SetActive(false);
                 }
                 //установка подсказки для башен----------------------
-                tempSpiv.GetChild(8).gameObject.SetActive(true);
+                lessonPanel.GetChild(8).gameObject.SetActive(true);
                 PrefManager.SetPref(PrefManager.IsShowAdviceTower2GameScene, 1);
                 //----------------------------------------------------
             }
@@ -252,15 +252,15 @@ public class tower_controller : MonoBehaviour
         if (type == 3 && !PrefManager.HasPref(PrefManager.IsShowAdviceTower3GameScene) && !PrefManager.HasPref(PrefManager.AutoSaveStageDifficult) && !PrefManager.HasPref(PrefManager.UnlockLevel))
         {
             //------подсказка по начальному меню----
-            Transform tempSpiv = GameObject.Find("Canvas/Panel_up").transform.Find("Panel_Lesson");
-            if (tempSpiv != null)
+            Transform lessonPanel = GameObject.Find("Canvas/Panel_up").transform.Find("Panel_Lesson");
+            if (lessonPanel != null)
             {
-                for (int i = 0; i < tempSpiv.childCount; i++)
+                for (int i = 0; i < lessonPanel.childCount; i++)
                 {
-                    tempSpiv.GetChild(i).gameObject.SetActive(false);
+                    lessonPanel.GetChild(i).gameObject.SetActive(false);
                 }
                 //установка подсказки для башен----------------------
-                tempSpiv.GetChild(9).gameObject.SetActive(true);
+                lessonPanel.GetChild(9).gameObject.SetActive(true);
                 PrefManager.SetPref(PrefManager.IsShowAdviceTower3GameScene, 1);
                 //----------------------------------------------------
             }
@@ -384,15 +384,15 @@ public class tower_controller : MonoBehaviour
                     if (!PrefManager.HasPref(PrefManager.IsShowAdviceTowerUpXpGameScene) && !PrefManager.HasPref(PrefManager.AutoSaveStageDifficult) && !PrefManager.HasPref(PrefManager.UnlockLevel))
                     {
                         //------подсказка по начальному меню----
-                        Transform tempSpiv = GameObject.Find("Canvas/Panel_up").transform.Find("Panel_Lesson");
-                        if (tempSpiv != null)
+                        Transform lessonPanel = GameObject.Find("Canvas/Panel_up").transform.Find("Panel_Lesson");
+                        if (lessonPanel != null)
                         {
-                            for (int i = 0; i < tempSpiv.childCount; i++)
+                            for (int i = 0; i < lessonPanel.childCount; i++)
                             {
-                                tempSpiv.GetChild(i).gameObject.SetActive(false);
+                                lessonPanel.GetChild(i).gameObject.SetActive(false);
                             }
                             //установка подсказки для башен----------------------
-                            tempSpiv.GetChild(2).gameObject.SetActive(true);
+                            lessonPanel.GetChild(2).gameObject.SetActive(true);
                             PrefManager.SetPref(PrefManager.IsShowAdviceTowerUpXpGameScene, 1);
                             //----------------------------------------------------
                         }
