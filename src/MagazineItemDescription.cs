@@ -374,21 +374,21 @@ public class MagazineItemDescription : MonoBehaviour
 					}
 
 					//если из префа неизвестен id
-					int planeIdSpace = 0;
+					int planeCountSpace = 0;
 					//если бонус был куплен до этого
 					if(PrefManager.HasPref(PrefManager.PlaneBonus, 0, idTypePlaneSpace) == true)
 					{
 						//то берём id того что был куплен + +1 идно скрипта "GameBonus"
-						planeIdSpace = PrefManager.GetIntPref(PrefManager.PlaneBonus, 0, idTypePlaneSpace) + skillParametrs.planeParametrs[idTypePlaneSpace].num;
+						planeCountSpace = PrefManager.GetIntPref(PrefManager.PlaneBonus, 0, idTypePlaneSpace) + skillParametrs.planeParametrs[idTypePlaneSpace].num;
 					//если бонус ещё не был куплен
 					}else
 					{
 						//то берём значение по умолчанию
-						planeIdSpace = skillParametrs.planeParametrs[idTypePlaneSpace].num;
+						planeCountSpace = skillParametrs.planeParametrs[idTypePlaneSpace].num;
 					}
 
 					//расчитываем урон
-					float damageSpace = planeIdSpace * skillParametrs.planeParametrs[idTypePlaneSpace].damage 
+					float damageSpace = planeCountSpace * skillParametrs.planeParametrs[idTypePlaneSpace].damage 
 						* (1.0f + damageBonusSpace/100);
 
 					//раскидываем значения урона
@@ -431,26 +431,26 @@ public class MagazineItemDescription : MonoBehaviour
 					List<float> cashBonus4 = updater.magazine.GetAdditionalBonus(updater);
 
 					//если из префа неизвестен id
-					int planeIdSpace4 = 0;
+					int planeCountSpace4 = 0;
 					//если бонус был куплен до этого
 					if(PrefManager.HasPref(PrefManager.PlaneBonus, 0, idTypePlaneSpace4) == true)
 					{
 						//то берём id того что был куплен + +1 идно скрипта "GameBonus"
-						planeIdSpace4 = PrefManager.GetIntPref(PrefManager.PlaneBonus, 0, idTypePlaneSpace4) + skillParametrs.planeParametrs[idTypePlaneSpace4].num;
+						planeCountSpace4 = PrefManager.GetIntPref(PrefManager.PlaneBonus, 0, idTypePlaneSpace4) + skillParametrs.planeParametrs[idTypePlaneSpace4].num;
 					//если бонус ещё не был куплен
 					}else
 					{
 						//то берём значение по умолчанию
-						planeIdSpace4 = skillParametrs.planeParametrs[idTypePlaneSpace4].num;
+						planeCountSpace4 = skillParametrs.planeParametrs[idTypePlaneSpace4].num;
 					}
 
 					//расчитываем
-			        float damagePlus4 = planeIdSpace4 * skillParametrs.planeParametrs[idTypePlaneSpace4].damage * 
+			        float damagePlus4 = planeCountSpace4 * skillParametrs.planeParametrs[idTypePlaneSpace4].damage * 
 				(1.0f  + (PrefManager.GetFloatPref(PrefManager.PlaneDamageBonus, towerId) + PrefManager.GetFloatPref(PrefManager.PlayerBonus, 1))/100);
 
 			        // The preview keeps the plane count and tier and changes only the per-tower
 			        // damage bonus to cashBonus4[1].
-			        float damagePlusAdd = planeIdSpace4 * skillParametrs.planeParametrs[idTypePlaneSpace4].damage * 
+			        float damagePlusAdd = planeCountSpace4 * skillParametrs.planeParametrs[idTypePlaneSpace4].damage * 
 				(1.0f  + (cashBonus4[1] + PrefManager.GetFloatPref(PrefManager.PlayerBonus, 1))/100);
 
 					//формируем строку
@@ -489,41 +489,41 @@ public class MagazineItemDescription : MonoBehaviour
 					}
 
 					//если из префа неизвестен id
-					int planeIdSpace51 = 0;
+					int planeCountSpace51 = 0;
 
 					//если бонус был куплен до этого
 					if(PrefManager.HasPref(PrefManager.PlaneBonus, 0, idTypePlaneSpace5) == true)
 					{
 						//то берём id того что был куплен + +1 идно скрипта "GameBonus"
-						planeIdSpace51 = PrefManager.GetIntPref(PrefManager.PlaneBonus, 0, idTypePlaneSpace5) + skillParametrs.planeParametrs[idTypePlaneSpace5].num;
+						planeCountSpace51 = PrefManager.GetIntPref(PrefManager.PlaneBonus, 0, idTypePlaneSpace5) + skillParametrs.planeParametrs[idTypePlaneSpace5].num;
 					//если бонус ещё не был куплен
 					}else
 					{
 						//то берём значение по умолчанию
-						planeIdSpace51 = skillParametrs.planeParametrs[idTypePlaneSpace5].num;
+						planeCountSpace51 = skillParametrs.planeParametrs[idTypePlaneSpace5].num;
 					}
 
 					//если из префа неизвестен id
-					int planeIdSpace52 = 0;
+					int planeCountSpace52 = 0;
 					//если бонус был куплен до этого
 					if(PrefManager.HasPref(PrefManager.PlaneBonus, 0, updater.GetIdBonus()) == true)
 					{
 						//то берём id того что был куплен + +1 идно скрипта "GameBonus"
-						planeIdSpace52 = PrefManager.GetIntPref(PrefManager.PlaneBonus, 0, updater.GetIdBonus()) + skillParametrs.planeParametrs[updater.GetIdBonus()].num;
+						planeCountSpace52 = PrefManager.GetIntPref(PrefManager.PlaneBonus, 0, updater.GetIdBonus()) + skillParametrs.planeParametrs[updater.GetIdBonus()].num;
 					//если бонус ещё не был куплен
 					}else
 					{
 						//то берём значение по умолчанию
-						planeIdSpace52 = skillParametrs.planeParametrs[updater.GetIdBonus()].num;
+						planeCountSpace52 = skillParametrs.planeParametrs[updater.GetIdBonus()].num;
 					}
 
 					//расчитываем
-			        float damagePlusSpace1 = planeIdSpace51 * skillParametrs.planeParametrs[idTypePlaneSpace5].damage * 
+			        float damagePlusSpace1 = planeCountSpace51 * skillParametrs.planeParametrs[idTypePlaneSpace5].damage * 
 				(1.0f  + (PrefManager.GetFloatPref(PrefManager.PlaneDamageBonus, towerId) + PrefManager.GetFloatPref(PrefManager.PlayerBonus, 1))/100);
 
 			        // The target tier uses its own count, damage and radius but the same bonus
 			        // percentage, so the change comes only from the tier data.
-			        float damagePlusSpace2 = planeIdSpace52 * skillParametrs.planeParametrs[updater.GetIdBonus()].damage * 
+			        float damagePlusSpace2 = planeCountSpace52 * skillParametrs.planeParametrs[updater.GetIdBonus()].damage * 
 				(1.0f  + (PrefManager.GetFloatPref(PrefManager.PlaneDamageBonus, towerId) + PrefManager.GetFloatPref(PrefManager.PlayerBonus, 1))/100);
 
 					//формируем строку
@@ -618,26 +618,26 @@ public class MagazineItemDescription : MonoBehaviour
 					}
 
 					//если был куплен
-					int planeId = 0;
+					int planeCount = 0;
 					// The count comes from the tier chosen by updater, not from the highest saved
 					// tier.
 					if(PrefManager.HasPref(PrefManager.PlaneBonus, 0, idPlaneBonus6) == true)
 					{
 						// Saved purchases are added to the tier's base num.
-						planeId = PrefManager.GetIntPref(PrefManager.PlaneBonus, 0, idPlaneBonus6) + skillParametrs.planeParametrs[idPlaneBonus6].num;
+						planeCount = PrefManager.GetIntPref(PrefManager.PlaneBonus, 0, idPlaneBonus6) + skillParametrs.planeParametrs[idPlaneBonus6].num;
 					//если ещё нет
 					}else
 					{
 						// If nothing is saved, the tier's base num is the plane count.
-						planeId = skillParametrs.planeParametrs[idPlaneBonus6].num;
+						planeCount = skillParametrs.planeParametrs[idPlaneBonus6].num;
 					}
 
 					//ставим значения
-					type_6_numText.transform.GetChild(0).GetComponent<Text>().text = planeId 
+					type_6_numText.transform.GetChild(0).GetComponent<Text>().text = planeCount 
 						+ "\n" + difNum6;
 
 					//текущий урон с учётом бонусов
-					float damagePlusSpace61 = planeId 
+					float damagePlusSpace61 = planeCount 
 						* skillParametrs.planeParametrs[idPlaneBonus6].damage * (1.0f  + 
 							(PrefManager.GetFloatPref(PrefManager.PlaneDamageBonus, towerId) 
 							+ PrefManager.GetFloatPref(PrefManager.PlayerBonus, 1))/100);
@@ -651,14 +651,14 @@ public class MagazineItemDescription : MonoBehaviour
 					if(!updater.GetInfoBuy())
 					{
 						// Adds one plane to the current count for the preview.
-						damagePlusSpace62 = (planeId + 1)
+						damagePlusSpace62 = (planeCount + 1)
 							* skillParametrs.planeParametrs[updater.GetIdBonus()].damage * (1.0f  + 
 								(PrefManager.GetFloatPref(PrefManager.PlaneDamageBonus, towerId) 
 									+ PrefManager.GetFloatPref(PrefManager.PlayerBonus, 1))/100);
 					}else
 					{
 						// After purchase the preview keeps the current count, so the change is 0.
-						damagePlusSpace62 = planeId 
+						damagePlusSpace62 = planeCount 
 							* skillParametrs.planeParametrs[updater.GetIdBonus()].damage * (1.0f  + 
 								(PrefManager.GetFloatPref(PrefManager.PlaneDamageBonus, towerId) 
 									+ PrefManager.GetFloatPref(PrefManager.PlayerBonus, 1))/100);
