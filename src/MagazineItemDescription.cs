@@ -703,22 +703,22 @@ public class MagazineItemDescription : MonoBehaviour
 					}
 
 					//если из префа неизвестен id
-					int planeIdSpace7 = 0;
+					int rocketCountSpace7 = 0;
 
 					//если бонус был куплен до этого
 					if(PrefManager.HasPref(PrefManager.RocketBonus, 0, idTypePlaneSpace7) == true)
 					{
 						//то берём id того что был куплен + +1 идно скрипта "GameBonus"
-						planeIdSpace7 = PrefManager.GetIntPref(PrefManager.RocketBonus, 0, idTypePlaneSpace7) + skillParametrs.rocketParametrs[idTypePlaneSpace7].num;
+						rocketCountSpace7 = PrefManager.GetIntPref(PrefManager.RocketBonus, 0, idTypePlaneSpace7) + skillParametrs.rocketParametrs[idTypePlaneSpace7].num;
 					//если бонус ещё не был куплен
 					}else
 					{
 						//то берём значение по умолчанию
-						planeIdSpace7 = skillParametrs.rocketParametrs[idTypePlaneSpace7].num;
+						rocketCountSpace7 = skillParametrs.rocketParametrs[idTypePlaneSpace7].num;
 					}
 
 					//расчитываем урон
-					float damageSpace7 = planeIdSpace7 * skillParametrs.rocketParametrs[idTypePlaneSpace7].damage 
+					float damageSpace7 = rocketCountSpace7 * skillParametrs.rocketParametrs[idTypePlaneSpace7].damage 
 						* (1.0f + damageBonusSpace7/100);
 
 					//раскидываем значения урона
@@ -758,27 +758,27 @@ public class MagazineItemDescription : MonoBehaviour
 					List<float> cashBonus8 = updater.magazine.GetAdditionalBonus(updater);
 
 					//если из префа неизвестен id
-					int planeIdSpace8 = 0;
+					int rocketCountSpace8 = 0;
 
 					//если бонус был куплен до этого
 					if(PrefManager.HasPref(PrefManager.RocketBonus, 0, idTypePlaneSpace8) == true)
 					{
 						//то берём id того что был куплен + +1 идно скрипта "GameBonus"
-						planeIdSpace8 = PrefManager.GetIntPref(PrefManager.RocketBonus, 0, idTypePlaneSpace8) + skillParametrs.rocketParametrs[idTypePlaneSpace8].num;
+						rocketCountSpace8 = PrefManager.GetIntPref(PrefManager.RocketBonus, 0, idTypePlaneSpace8) + skillParametrs.rocketParametrs[idTypePlaneSpace8].num;
 					//если бонус ещё не был куплен
 					}else
 					{
 						//то берём значение по умолчанию
-						planeIdSpace8 = skillParametrs.rocketParametrs[idTypePlaneSpace8].num;
+						rocketCountSpace8 = skillParametrs.rocketParametrs[idTypePlaneSpace8].num;
 					}
 
 					//расчитываем
-					float damagePlus8 = planeIdSpace8 * skillParametrs.rocketParametrs[idTypePlaneSpace8].damage * 
+					float damagePlus8 = rocketCountSpace8 * skillParametrs.rocketParametrs[idTypePlaneSpace8].damage * 
 						(1.0f  + (PrefManager.GetFloatPref(PrefManager.RocketDamageBonus, towerId) + PrefManager.GetFloatPref(PrefManager.PlayerBonus, 1))/100);
 
 					// Only the per-tower bonus changes, to cashBonus8[1]. The count and tier stay
 					// the same.
-					float damagePlusAdd8 = planeIdSpace8 * skillParametrs.rocketParametrs[idTypePlaneSpace8].damage * 
+					float damagePlusAdd8 = rocketCountSpace8 * skillParametrs.rocketParametrs[idTypePlaneSpace8].damage * 
 						(1.0f  + (cashBonus8[1] + PrefManager.GetFloatPref(PrefManager.PlayerBonus, 1))/100);
 
 					//формируем строку
@@ -814,42 +814,42 @@ public class MagazineItemDescription : MonoBehaviour
 					}
 
 					//если из префа неизвестен id
-					int planeIdSpace91 = 0;
+					int rocketCountSpace91 = 0;
 
 					//если бонус был куплен до этого
 					if(PrefManager.HasPref(PrefManager.RocketBonus, 0, idTypePlaneSpace9) == true)
 					{
 						//то берём id того что был куплен + +1 идно скрипта "GameBonus"
-						planeIdSpace91 = PrefManager.GetIntPref(PrefManager.RocketBonus, 0, idTypePlaneSpace9) + skillParametrs.rocketParametrs[idTypePlaneSpace9].num;
+						rocketCountSpace91 = PrefManager.GetIntPref(PrefManager.RocketBonus, 0, idTypePlaneSpace9) + skillParametrs.rocketParametrs[idTypePlaneSpace9].num;
 					//если бонус ещё не был куплен
 					}else
 					{
 						//то берём значение по умолчанию
-						planeIdSpace91 = skillParametrs.rocketParametrs[idTypePlaneSpace9].num;
+						rocketCountSpace91 = skillParametrs.rocketParametrs[idTypePlaneSpace9].num;
 					}
 
 					//если из префа неизвестен id
-					int planeIdSpace92 = 0;
+					int rocketCountSpace92 = 0;
 
 					//если бонус был куплен до этого
 					if(PrefManager.HasPref(PrefManager.RocketBonus, 0, updater.GetIdBonus()) == true)
 					{
 						//то берём id того что был куплен + +1 идно скрипта "GameBonus"
-						planeIdSpace92 = PrefManager.GetIntPref(PrefManager.RocketBonus, 0, updater.GetIdBonus()) + skillParametrs.rocketParametrs[updater.GetIdBonus()].num;
+						rocketCountSpace92 = PrefManager.GetIntPref(PrefManager.RocketBonus, 0, updater.GetIdBonus()) + skillParametrs.rocketParametrs[updater.GetIdBonus()].num;
 					//если бонус ещё не был куплен
 					}else
 					{
 						//то берём значение по умолчанию
-						planeIdSpace92 = skillParametrs.rocketParametrs[updater.GetIdBonus()].num;
+						rocketCountSpace92 = skillParametrs.rocketParametrs[updater.GetIdBonus()].num;
 					}
 
 					//расчитываем
-					float damagePlusSpace91 = planeIdSpace91 * skillParametrs.rocketParametrs[idTypePlaneSpace9].damage * 
+					float damagePlusSpace91 = rocketCountSpace91 * skillParametrs.rocketParametrs[idTypePlaneSpace9].damage * 
 						(1.0f  + (PrefManager.GetFloatPref(PrefManager.RocketDamageBonus, towerId) + PrefManager.GetFloatPref(PrefManager.PlayerBonus, 1))/100);
 
 					// The bonus percentage is the same on both sides, so only the tier data
 					// differs.
-					float damagePlusSpace92 = planeIdSpace92 * skillParametrs.rocketParametrs[updater.GetIdBonus()].damage * 
+					float damagePlusSpace92 = rocketCountSpace92 * skillParametrs.rocketParametrs[updater.GetIdBonus()].damage * 
 						(1.0f  + (PrefManager.GetFloatPref(PrefManager.RocketDamageBonus, towerId) + PrefManager.GetFloatPref(PrefManager.PlayerBonus, 1))/100);
 
 					//формируем строку
@@ -941,25 +941,25 @@ public class MagazineItemDescription : MonoBehaviour
 					}
 
 					//если был куплен
-					int planeId10 = 0;
+					int rocketCount10 = 0;
 					// Reads the count for the tier chosen by updater.
 					if(PrefManager.HasPref(PrefManager.RocketBonus, 0, idPlaneBonus10) == true)
 					{
 						// Saved purchases are added to the tier's base num.
-						planeId10 = PrefManager.GetIntPref(PrefManager.RocketBonus, 0, idPlaneBonus10) + skillParametrs.rocketParametrs[idPlaneBonus10].num;
+						rocketCount10 = PrefManager.GetIntPref(PrefManager.RocketBonus, 0, idPlaneBonus10) + skillParametrs.rocketParametrs[idPlaneBonus10].num;
 					//если ещё нет
 					}else
 					{
 						// If nothing is saved, the tier's base num is the rocket count.
-						planeId10 = skillParametrs.rocketParametrs[idPlaneBonus10].num;
+						rocketCount10 = skillParametrs.rocketParametrs[idPlaneBonus10].num;
 					}
 
 					//ставим значения
-					type_10_numText.transform.GetChild(0).GetComponent<Text>().text = planeId10 
+					type_10_numText.transform.GetChild(0).GetComponent<Text>().text = rocketCount10 
 						+ "\n" + difNum10;
 
 					//текущий урон с учётом бонусов
-					float damagePlusSpace101 = planeId10 
+					float damagePlusSpace101 = rocketCount10 
 						* skillParametrs.rocketParametrs[idPlaneBonus10].damage 
 							* (1.0f  + (PrefManager.GetFloatPref(PrefManager.RocketDamageBonus, towerId) 
 								+ PrefManager.GetFloatPref(PrefManager.PlayerBonus, 1))/100);
@@ -971,14 +971,14 @@ public class MagazineItemDescription : MonoBehaviour
 					if(!updater.GetInfoBuy())
 					{
 						// Adds one rocket to the current count for the preview.
-						damagePlusSpace102 = (planeId10 + 1)
+						damagePlusSpace102 = (rocketCount10 + 1)
 							* skillParametrs.rocketParametrs[updater.GetIdBonus()].damage * (1.0f  + 
 								(PrefManager.GetFloatPref(PrefManager.RocketDamageBonus, towerId) + 
 									PrefManager.GetFloatPref(PrefManager.PlayerBonus, 1))/100);
 					}else
 					{
 						// After purchase the preview keeps the current count, so the change is 0.
-						damagePlusSpace102 = planeId10
+						damagePlusSpace102 = rocketCount10
 							* skillParametrs.rocketParametrs[updater.GetIdBonus()].damage * (1.0f  + 
 								(PrefManager.GetFloatPref(PrefManager.RocketDamageBonus, towerId) + 
 								PrefManager.GetFloatPref(PrefManager.PlayerBonus, 1))/100);
