@@ -374,21 +374,21 @@ public class MagazineItemDescription : MonoBehaviour
 					}
 
 					//если из префа неизвестен id
-					int planeIdSpace = 0;
+					int planeCountSpace = 0;
 					//если бонус был куплен до этого
 					if(PrefManager.HasPref(PrefManager.PlaneBonus, 0, idTypePlaneSpace) == true)
 					{
 						//то берём id того что был куплен + +1 идно скрипта "GameBonus"
-						planeIdSpace = PrefManager.GetIntPref(PrefManager.PlaneBonus, 0, idTypePlaneSpace) + skillParametrs.planeParametrs[idTypePlaneSpace].num;
+						planeCountSpace = PrefManager.GetIntPref(PrefManager.PlaneBonus, 0, idTypePlaneSpace) + skillParametrs.planeParametrs[idTypePlaneSpace].num;
 					//если бонус ещё не был куплен
 					}else
 					{
 						//то берём значение по умолчанию
-						planeIdSpace = skillParametrs.planeParametrs[idTypePlaneSpace].num;
+						planeCountSpace = skillParametrs.planeParametrs[idTypePlaneSpace].num;
 					}
 
 					//расчитываем урон
-					float damageSpace = planeIdSpace * skillParametrs.planeParametrs[idTypePlaneSpace].damage 
+					float damageSpace = planeCountSpace * skillParametrs.planeParametrs[idTypePlaneSpace].damage 
 						* (1.0f + damageBonusSpace/100);
 
 					//раскидываем значения урона
@@ -431,26 +431,26 @@ public class MagazineItemDescription : MonoBehaviour
 					List<float> cashBonus4 = updater.magazine.GetAdditionalBonus(updater);
 
 					//если из префа неизвестен id
-					int planeIdSpace4 = 0;
+					int planeCountSpace4 = 0;
 					//если бонус был куплен до этого
 					if(PrefManager.HasPref(PrefManager.PlaneBonus, 0, idTypePlaneSpace4) == true)
 					{
 						//то берём id того что был куплен + +1 идно скрипта "GameBonus"
-						planeIdSpace4 = PrefManager.GetIntPref(PrefManager.PlaneBonus, 0, idTypePlaneSpace4) + skillParametrs.planeParametrs[idTypePlaneSpace4].num;
+						planeCountSpace4 = PrefManager.GetIntPref(PrefManager.PlaneBonus, 0, idTypePlaneSpace4) + skillParametrs.planeParametrs[idTypePlaneSpace4].num;
 					//если бонус ещё не был куплен
 					}else
 					{
 						//то берём значение по умолчанию
-						planeIdSpace4 = skillParametrs.planeParametrs[idTypePlaneSpace4].num;
+						planeCountSpace4 = skillParametrs.planeParametrs[idTypePlaneSpace4].num;
 					}
 
 					//расчитываем
-			        float damagePlus4 = planeIdSpace4 * skillParametrs.planeParametrs[idTypePlaneSpace4].damage * 
+			        float damagePlus4 = planeCountSpace4 * skillParametrs.planeParametrs[idTypePlaneSpace4].damage * 
 				(1.0f  + (PrefManager.GetFloatPref(PrefManager.PlaneDamageBonus, towerId) + PrefManager.GetFloatPref(PrefManager.PlayerBonus, 1))/100);
 
 			        // The preview keeps the plane count and tier and changes only the per-tower
 			        // damage bonus to cashBonus4[1].
-			        float damagePlusAdd = planeIdSpace4 * skillParametrs.planeParametrs[idTypePlaneSpace4].damage * 
+			        float damagePlusAdd = planeCountSpace4 * skillParametrs.planeParametrs[idTypePlaneSpace4].damage * 
 				(1.0f  + (cashBonus4[1] + PrefManager.GetFloatPref(PrefManager.PlayerBonus, 1))/100);
 
 					//формируем строку
@@ -489,41 +489,41 @@ public class MagazineItemDescription : MonoBehaviour
 					}
 
 					//если из префа неизвестен id
-					int planeIdSpace51 = 0;
+					int planeCountSpace51 = 0;
 
 					//если бонус был куплен до этого
 					if(PrefManager.HasPref(PrefManager.PlaneBonus, 0, idTypePlaneSpace5) == true)
 					{
 						//то берём id того что был куплен + +1 идно скрипта "GameBonus"
-						planeIdSpace51 = PrefManager.GetIntPref(PrefManager.PlaneBonus, 0, idTypePlaneSpace5) + skillParametrs.planeParametrs[idTypePlaneSpace5].num;
+						planeCountSpace51 = PrefManager.GetIntPref(PrefManager.PlaneBonus, 0, idTypePlaneSpace5) + skillParametrs.planeParametrs[idTypePlaneSpace5].num;
 					//если бонус ещё не был куплен
 					}else
 					{
 						//то берём значение по умолчанию
-						planeIdSpace51 = skillParametrs.planeParametrs[idTypePlaneSpace5].num;
+						planeCountSpace51 = skillParametrs.planeParametrs[idTypePlaneSpace5].num;
 					}
 
 					//если из префа неизвестен id
-					int planeIdSpace52 = 0;
+					int planeCountSpace52 = 0;
 					//если бонус был куплен до этого
 					if(PrefManager.HasPref(PrefManager.PlaneBonus, 0, updater.GetIdBonus()) == true)
 					{
 						//то берём id того что был куплен + +1 идно скрипта "GameBonus"
-						planeIdSpace52 = PrefManager.GetIntPref(PrefManager.PlaneBonus, 0, updater.GetIdBonus()) + skillParametrs.planeParametrs[updater.GetIdBonus()].num;
+						planeCountSpace52 = PrefManager.GetIntPref(PrefManager.PlaneBonus, 0, updater.GetIdBonus()) + skillParametrs.planeParametrs[updater.GetIdBonus()].num;
 					//если бонус ещё не был куплен
 					}else
 					{
 						//то берём значение по умолчанию
-						planeIdSpace52 = skillParametrs.planeParametrs[updater.GetIdBonus()].num;
+						planeCountSpace52 = skillParametrs.planeParametrs[updater.GetIdBonus()].num;
 					}
 
 					//расчитываем
-			        float damagePlusSpace1 = planeIdSpace51 * skillParametrs.planeParametrs[idTypePlaneSpace5].damage * 
+			        float damagePlusSpace1 = planeCountSpace51 * skillParametrs.planeParametrs[idTypePlaneSpace5].damage * 
 				(1.0f  + (PrefManager.GetFloatPref(PrefManager.PlaneDamageBonus, towerId) + PrefManager.GetFloatPref(PrefManager.PlayerBonus, 1))/100);
 
 			        // The target tier uses its own count, damage and radius but the same bonus
 			        // percentage, so the change comes only from the tier data.
-			        float damagePlusSpace2 = planeIdSpace52 * skillParametrs.planeParametrs[updater.GetIdBonus()].damage * 
+			        float damagePlusSpace2 = planeCountSpace52 * skillParametrs.planeParametrs[updater.GetIdBonus()].damage * 
 				(1.0f  + (PrefManager.GetFloatPref(PrefManager.PlaneDamageBonus, towerId) + PrefManager.GetFloatPref(PrefManager.PlayerBonus, 1))/100);
 
 					//формируем строку
@@ -618,26 +618,26 @@ public class MagazineItemDescription : MonoBehaviour
 					}
 
 					//если был куплен
-					int planeId = 0;
+					int planeCount = 0;
 					// The count comes from the tier chosen by updater, not from the highest saved
 					// tier.
 					if(PrefManager.HasPref(PrefManager.PlaneBonus, 0, idPlaneBonus6) == true)
 					{
 						// Saved purchases are added to the tier's base num.
-						planeId = PrefManager.GetIntPref(PrefManager.PlaneBonus, 0, idPlaneBonus6) + skillParametrs.planeParametrs[idPlaneBonus6].num;
+						planeCount = PrefManager.GetIntPref(PrefManager.PlaneBonus, 0, idPlaneBonus6) + skillParametrs.planeParametrs[idPlaneBonus6].num;
 					//если ещё нет
 					}else
 					{
 						// If nothing is saved, the tier's base num is the plane count.
-						planeId = skillParametrs.planeParametrs[idPlaneBonus6].num;
+						planeCount = skillParametrs.planeParametrs[idPlaneBonus6].num;
 					}
 
 					//ставим значения
-					type_6_numText.transform.GetChild(0).GetComponent<Text>().text = planeId 
+					type_6_numText.transform.GetChild(0).GetComponent<Text>().text = planeCount 
 						+ "\n" + difNum6;
 
 					//текущий урон с учётом бонусов
-					float damagePlusSpace61 = planeId 
+					float damagePlusSpace61 = planeCount 
 						* skillParametrs.planeParametrs[idPlaneBonus6].damage * (1.0f  + 
 							(PrefManager.GetFloatPref(PrefManager.PlaneDamageBonus, towerId) 
 							+ PrefManager.GetFloatPref(PrefManager.PlayerBonus, 1))/100);
@@ -651,14 +651,14 @@ public class MagazineItemDescription : MonoBehaviour
 					if(!updater.GetInfoBuy())
 					{
 						// Adds one plane to the current count for the preview.
-						damagePlusSpace62 = (planeId + 1)
+						damagePlusSpace62 = (planeCount + 1)
 							* skillParametrs.planeParametrs[updater.GetIdBonus()].damage * (1.0f  + 
 								(PrefManager.GetFloatPref(PrefManager.PlaneDamageBonus, towerId) 
 									+ PrefManager.GetFloatPref(PrefManager.PlayerBonus, 1))/100);
 					}else
 					{
 						// After purchase the preview keeps the current count, so the change is 0.
-						damagePlusSpace62 = planeId 
+						damagePlusSpace62 = planeCount 
 							* skillParametrs.planeParametrs[updater.GetIdBonus()].damage * (1.0f  + 
 								(PrefManager.GetFloatPref(PrefManager.PlaneDamageBonus, towerId) 
 									+ PrefManager.GetFloatPref(PrefManager.PlayerBonus, 1))/100);
@@ -703,22 +703,22 @@ public class MagazineItemDescription : MonoBehaviour
 					}
 
 					//если из префа неизвестен id
-					int planeIdSpace7 = 0;
+					int rocketCountSpace7 = 0;
 
 					//если бонус был куплен до этого
 					if(PrefManager.HasPref(PrefManager.RocketBonus, 0, idTypePlaneSpace7) == true)
 					{
 						//то берём id того что был куплен + +1 идно скрипта "GameBonus"
-						planeIdSpace7 = PrefManager.GetIntPref(PrefManager.RocketBonus, 0, idTypePlaneSpace7) + skillParametrs.rocketParametrs[idTypePlaneSpace7].num;
+						rocketCountSpace7 = PrefManager.GetIntPref(PrefManager.RocketBonus, 0, idTypePlaneSpace7) + skillParametrs.rocketParametrs[idTypePlaneSpace7].num;
 					//если бонус ещё не был куплен
 					}else
 					{
 						//то берём значение по умолчанию
-						planeIdSpace7 = skillParametrs.rocketParametrs[idTypePlaneSpace7].num;
+						rocketCountSpace7 = skillParametrs.rocketParametrs[idTypePlaneSpace7].num;
 					}
 
 					//расчитываем урон
-					float damageSpace7 = planeIdSpace7 * skillParametrs.rocketParametrs[idTypePlaneSpace7].damage 
+					float damageSpace7 = rocketCountSpace7 * skillParametrs.rocketParametrs[idTypePlaneSpace7].damage 
 						* (1.0f + damageBonusSpace7/100);
 
 					//раскидываем значения урона
@@ -758,27 +758,27 @@ public class MagazineItemDescription : MonoBehaviour
 					List<float> cashBonus8 = updater.magazine.GetAdditionalBonus(updater);
 
 					//если из префа неизвестен id
-					int planeIdSpace8 = 0;
+					int rocketCountSpace8 = 0;
 
 					//если бонус был куплен до этого
 					if(PrefManager.HasPref(PrefManager.RocketBonus, 0, idTypePlaneSpace8) == true)
 					{
 						//то берём id того что был куплен + +1 идно скрипта "GameBonus"
-						planeIdSpace8 = PrefManager.GetIntPref(PrefManager.RocketBonus, 0, idTypePlaneSpace8) + skillParametrs.rocketParametrs[idTypePlaneSpace8].num;
+						rocketCountSpace8 = PrefManager.GetIntPref(PrefManager.RocketBonus, 0, idTypePlaneSpace8) + skillParametrs.rocketParametrs[idTypePlaneSpace8].num;
 					//если бонус ещё не был куплен
 					}else
 					{
 						//то берём значение по умолчанию
-						planeIdSpace8 = skillParametrs.rocketParametrs[idTypePlaneSpace8].num;
+						rocketCountSpace8 = skillParametrs.rocketParametrs[idTypePlaneSpace8].num;
 					}
 
 					//расчитываем
-					float damagePlus8 = planeIdSpace8 * skillParametrs.rocketParametrs[idTypePlaneSpace8].damage * 
+					float damagePlus8 = rocketCountSpace8 * skillParametrs.rocketParametrs[idTypePlaneSpace8].damage * 
 						(1.0f  + (PrefManager.GetFloatPref(PrefManager.RocketDamageBonus, towerId) + PrefManager.GetFloatPref(PrefManager.PlayerBonus, 1))/100);
 
 					// Only the per-tower bonus changes, to cashBonus8[1]. The count and tier stay
 					// the same.
-					float damagePlusAdd8 = planeIdSpace8 * skillParametrs.rocketParametrs[idTypePlaneSpace8].damage * 
+					float damagePlusAdd8 = rocketCountSpace8 * skillParametrs.rocketParametrs[idTypePlaneSpace8].damage * 
 						(1.0f  + (cashBonus8[1] + PrefManager.GetFloatPref(PrefManager.PlayerBonus, 1))/100);
 
 					//формируем строку
@@ -814,42 +814,42 @@ public class MagazineItemDescription : MonoBehaviour
 					}
 
 					//если из префа неизвестен id
-					int planeIdSpace91 = 0;
+					int rocketCountSpace91 = 0;
 
 					//если бонус был куплен до этого
 					if(PrefManager.HasPref(PrefManager.RocketBonus, 0, idTypePlaneSpace9) == true)
 					{
 						//то берём id того что был куплен + +1 идно скрипта "GameBonus"
-						planeIdSpace91 = PrefManager.GetIntPref(PrefManager.RocketBonus, 0, idTypePlaneSpace9) + skillParametrs.rocketParametrs[idTypePlaneSpace9].num;
+						rocketCountSpace91 = PrefManager.GetIntPref(PrefManager.RocketBonus, 0, idTypePlaneSpace9) + skillParametrs.rocketParametrs[idTypePlaneSpace9].num;
 					//если бонус ещё не был куплен
 					}else
 					{
 						//то берём значение по умолчанию
-						planeIdSpace91 = skillParametrs.rocketParametrs[idTypePlaneSpace9].num;
+						rocketCountSpace91 = skillParametrs.rocketParametrs[idTypePlaneSpace9].num;
 					}
 
 					//если из префа неизвестен id
-					int planeIdSpace92 = 0;
+					int rocketCountSpace92 = 0;
 
 					//если бонус был куплен до этого
 					if(PrefManager.HasPref(PrefManager.RocketBonus, 0, updater.GetIdBonus()) == true)
 					{
 						//то берём id того что был куплен + +1 идно скрипта "GameBonus"
-						planeIdSpace92 = PrefManager.GetIntPref(PrefManager.RocketBonus, 0, updater.GetIdBonus()) + skillParametrs.rocketParametrs[updater.GetIdBonus()].num;
+						rocketCountSpace92 = PrefManager.GetIntPref(PrefManager.RocketBonus, 0, updater.GetIdBonus()) + skillParametrs.rocketParametrs[updater.GetIdBonus()].num;
 					//если бонус ещё не был куплен
 					}else
 					{
 						//то берём значение по умолчанию
-						planeIdSpace92 = skillParametrs.rocketParametrs[updater.GetIdBonus()].num;
+						rocketCountSpace92 = skillParametrs.rocketParametrs[updater.GetIdBonus()].num;
 					}
 
 					//расчитываем
-					float damagePlusSpace91 = planeIdSpace91 * skillParametrs.rocketParametrs[idTypePlaneSpace9].damage * 
+					float damagePlusSpace91 = rocketCountSpace91 * skillParametrs.rocketParametrs[idTypePlaneSpace9].damage * 
 						(1.0f  + (PrefManager.GetFloatPref(PrefManager.RocketDamageBonus, towerId) + PrefManager.GetFloatPref(PrefManager.PlayerBonus, 1))/100);
 
 					// The bonus percentage is the same on both sides, so only the tier data
 					// differs.
-					float damagePlusSpace92 = planeIdSpace92 * skillParametrs.rocketParametrs[updater.GetIdBonus()].damage * 
+					float damagePlusSpace92 = rocketCountSpace92 * skillParametrs.rocketParametrs[updater.GetIdBonus()].damage * 
 						(1.0f  + (PrefManager.GetFloatPref(PrefManager.RocketDamageBonus, towerId) + PrefManager.GetFloatPref(PrefManager.PlayerBonus, 1))/100);
 
 					//формируем строку
@@ -941,25 +941,25 @@ public class MagazineItemDescription : MonoBehaviour
 					}
 
 					//если был куплен
-					int planeId10 = 0;
+					int rocketCount10 = 0;
 					// Reads the count for the tier chosen by updater.
 					if(PrefManager.HasPref(PrefManager.RocketBonus, 0, idPlaneBonus10) == true)
 					{
 						// Saved purchases are added to the tier's base num.
-						planeId10 = PrefManager.GetIntPref(PrefManager.RocketBonus, 0, idPlaneBonus10) + skillParametrs.rocketParametrs[idPlaneBonus10].num;
+						rocketCount10 = PrefManager.GetIntPref(PrefManager.RocketBonus, 0, idPlaneBonus10) + skillParametrs.rocketParametrs[idPlaneBonus10].num;
 					//если ещё нет
 					}else
 					{
 						// If nothing is saved, the tier's base num is the rocket count.
-						planeId10 = skillParametrs.rocketParametrs[idPlaneBonus10].num;
+						rocketCount10 = skillParametrs.rocketParametrs[idPlaneBonus10].num;
 					}
 
 					//ставим значения
-					type_10_numText.transform.GetChild(0).GetComponent<Text>().text = planeId10 
+					type_10_numText.transform.GetChild(0).GetComponent<Text>().text = rocketCount10 
 						+ "\n" + difNum10;
 
 					//текущий урон с учётом бонусов
-					float damagePlusSpace101 = planeId10 
+					float damagePlusSpace101 = rocketCount10 
 						* skillParametrs.rocketParametrs[idPlaneBonus10].damage 
 							* (1.0f  + (PrefManager.GetFloatPref(PrefManager.RocketDamageBonus, towerId) 
 								+ PrefManager.GetFloatPref(PrefManager.PlayerBonus, 1))/100);
@@ -971,14 +971,14 @@ public class MagazineItemDescription : MonoBehaviour
 					if(!updater.GetInfoBuy())
 					{
 						// Adds one rocket to the current count for the preview.
-						damagePlusSpace102 = (planeId10 + 1)
+						damagePlusSpace102 = (rocketCount10 + 1)
 							* skillParametrs.rocketParametrs[updater.GetIdBonus()].damage * (1.0f  + 
 								(PrefManager.GetFloatPref(PrefManager.RocketDamageBonus, towerId) + 
 									PrefManager.GetFloatPref(PrefManager.PlayerBonus, 1))/100);
 					}else
 					{
 						// After purchase the preview keeps the current count, so the change is 0.
-						damagePlusSpace102 = planeId10
+						damagePlusSpace102 = rocketCount10
 							* skillParametrs.rocketParametrs[updater.GetIdBonus()].damage * (1.0f  + 
 								(PrefManager.GetFloatPref(PrefManager.RocketDamageBonus, towerId) + 
 								PrefManager.GetFloatPref(PrefManager.PlayerBonus, 1))/100);
