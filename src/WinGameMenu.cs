@@ -155,7 +155,7 @@ public class WinGameMenu : MonoBehaviour
             case 0:
                 // With 10 of 20 lives, offset 0.5 and a first clear: 1 * 0.5 * 5.5 = 2.75, which
                 // rounds to +3.
-                bonusRange = diffcoefBR * (1.0f) * ((float)interface_controller.life / (float)interface_controller.startLife) * (6.0f - diff);
+                bonusRange = diffcoefBR * (1.0f) * ((float)interface_controller.life / interface_controller.startLife) * (6.0f - diff);
                 bonusRange = (int)(bonusRange + 0.5f);
 
                 text_dmg.text = "+" + bonusRange;
@@ -165,7 +165,7 @@ public class WinGameMenu : MonoBehaviour
                 break;
 
             case 1:
-                bonusRange = diffcoefBR * (1.0f) * ((float)interface_controller.life / (float)interface_controller.startLife) * (6.0f - diff);
+                bonusRange = diffcoefBR * (1.0f) * ((float)interface_controller.life / interface_controller.startLife) * (6.0f - diff);
                 bonusRange = (int)(bonusRange + 0.5f);
 
                 text_speed.text = "+" + bonusRange;
@@ -176,7 +176,7 @@ public class WinGameMenu : MonoBehaviour
 
             case 2:
                 // Same formula scaled by 100: 10 of 20 lives at offset 0.5 gives +275 coins.
-                bonusRange = diffcoefBR * (100.0f) * ((float)interface_controller.life / (float)interface_controller.startLife) * (6.0f - diff);
+                bonusRange = diffcoefBR * (100.0f) * ((float)interface_controller.life / interface_controller.startLife) * (6.0f - diff);
                 bonusRange = (int)(bonusRange + 0.5f);
 
                 text_money.text = "+" + bonusRange;
@@ -322,7 +322,7 @@ public class WinGameMenu : MonoBehaviour
     {
         float perOneLife = interface_controller.startLife / 20.0f;
 
-        coefBonusLife = (float)interface_controller.life / (float)(interface_controller.life + (int)(perOneLife * interface_controller.earnLifeToBonus / 2 + 0.5f));
+        coefBonusLife = (float)interface_controller.life / (interface_controller.life + (int)(perOneLife * interface_controller.earnLifeToBonus / 2 + 0.5f));
 
         coefBonusMoney = interface_controller.totalMoney / (interface_controller.totalMoney + 2 * level_loader.coefMoney * perOneLife * interface_controller.earnMoneyToBonus);
     }
@@ -580,7 +580,7 @@ public class WinGameMenu : MonoBehaviour
 
         currentStars.gameObject.SetActive(true);
 
-        float relation = (float)interface_controller.life / (float)interface_controller.startLife;
+        float relation = (float)interface_controller.life / interface_controller.startLife;
         float currentValue = 0f;
 
         while (currentValue != relation)
