@@ -36,12 +36,12 @@ public class choose_level_button : MonoBehaviour {
 		if(PrefManager.HasPref(PrefManager.LevelStageScore, GetComponentInParent<ChooseLevelMainButton>().idLevel, idStage))
 		{
 			int id = 2 - PrefManager.GetIntPref(PrefManager.LevelStageDiff, GetComponentInParent<ChooseLevelMainButton>().idLevel, idStage);
-			int num = PrefManager.GetIntPref(PrefManager.LevelStageLifes, GetComponentInParent<ChooseLevelMainButton>().idLevel, idStage);
+			int numLife = PrefManager.GetIntPref(PrefManager.LevelStageLifes, GetComponentInParent<ChooseLevelMainButton>().idLevel, idStage);
 			
 			stars.transform.GetChild(id).gameObject.SetActive(true);
 			// numMaxStars must be non-zero. With 0 the division gives NaN or infinity instead of a
 			// fill fraction.
-			stars.transform.GetChild(id).GetComponent<Image>().fillAmount = (float)num/(float)numMaxStars;
+			stars.transform.GetChild(id).GetComponent<Image>().fillAmount = (float)numLife/(float)numMaxStars;
 		}
 	}
 	
