@@ -42,7 +42,7 @@ public class choose_level_bonus_button : MonoBehaviour {
             int numLife = PrefManager.GetIntPref(PrefManager.LevelStageLifes, GetComponentInParent<ChooseLevelMainButton>().idLevel, idStage);
 			stars.transform.GetChild (numSwitchStar).gameObject.SetActive (true);
             // Fill shows lives kept out of numMaxStars, e.g. 10 of 20 fills half.
-            stars.transform.GetChild(numSwitchStar).GetComponent<Image>().fillAmount = (float) numLife / (float) numMaxStars;
+            stars.transform.GetChild(numSwitchStar).GetComponent<Image>().fillAmount = (float) numLife / numMaxStars;
         }
     }
 

@@ -41,7 +41,7 @@ public class choose_level_button : MonoBehaviour {
 			stars.transform.GetChild(id).gameObject.SetActive(true);
 			// numMaxStars must be non-zero. With 0 the division gives NaN or infinity instead of a
 			// fill fraction.
-			stars.transform.GetChild(id).GetComponent<Image>().fillAmount = (float)numLife/(float)numMaxStars;
+			stars.transform.GetChild(id).GetComponent<Image>().fillAmount = (float)numLife/numMaxStars;
 		}
 	}
 	
