@@ -693,45 +693,45 @@ public class MagazineItemDescription : MonoBehaviour
 						PrefManager.GetFloatPref(PrefManager.PlayerBonus, 1);
 
 					//если уже был куплен бонус с ракетами
-					int idTypePlaneSpace7=0;
+					int idTypeRocketSpace7=0;
 
 					// Same as case 3, but using rocket tiers and rocket bonuses.
-					while(PrefManager.HasPref(PrefManager.RocketBonus, 0, idTypePlaneSpace7+1))
+					while(PrefManager.HasPref(PrefManager.RocketBonus, 0, idTypeRocketSpace7+1))
 					{
 						//инкрементим
-						idTypePlaneSpace7++;
+						idTypeRocketSpace7++;
 					}
 
 					//если из префа неизвестен id
 					int rocketCountSpace7 = 0;
 
 					//если бонус был куплен до этого
-					if(PrefManager.HasPref(PrefManager.RocketBonus, 0, idTypePlaneSpace7) == true)
+					if(PrefManager.HasPref(PrefManager.RocketBonus, 0, idTypeRocketSpace7) == true)
 					{
 						//то берём id того что был куплен + +1 идно скрипта "GameBonus"
-						rocketCountSpace7 = PrefManager.GetIntPref(PrefManager.RocketBonus, 0, idTypePlaneSpace7) + skillParametrs.rocketParametrs[idTypePlaneSpace7].num;
+						rocketCountSpace7 = PrefManager.GetIntPref(PrefManager.RocketBonus, 0, idTypeRocketSpace7) + skillParametrs.rocketParametrs[idTypeRocketSpace7].num;
 					//если бонус ещё не был куплен
 					}else
 					{
 						//то берём значение по умолчанию
-						rocketCountSpace7 = skillParametrs.rocketParametrs[idTypePlaneSpace7].num;
+						rocketCountSpace7 = skillParametrs.rocketParametrs[idTypeRocketSpace7].num;
 					}
 
 					//расчитываем урон
-					float damageSpace7 = rocketCountSpace7 * skillParametrs.rocketParametrs[idTypePlaneSpace7].damage 
+					float damageSpace7 = rocketCountSpace7 * skillParametrs.rocketParametrs[idTypeRocketSpace7].damage 
 						* (1.0f + damageBonusSpace7/100);
 
 					//раскидываем значения урона
 					type_7_damageText.transform.GetChild(0).GetComponent<Text>().text = damageSpace7.ToString();
 
 					//заполняем радиус действия урона
-					float radiusSpace7 = skillParametrs.rocketParametrs[idTypePlaneSpace7].radius;
+					float radiusSpace7 = skillParametrs.rocketParametrs[idTypeRocketSpace7].radius;
 
 					//заполняем компонент
 					type_7_radiusText.transform.GetChild(0).GetComponent<Text>().text = radiusSpace7.ToString();
 
 					//заполняем время атаки или перезарядки таки образом
-					float reactionTimeSpace7 = skillParametrs.rocketParametrs[idTypePlaneSpace7].attackTime;
+					float reactionTimeSpace7 = skillParametrs.rocketParametrs[idTypeRocketSpace7].attackTime;
 
 					//заполняем компонент
 					type_7_timeReactionText.transform.GetChild(0).GetComponent<Text>().text = reactionTimeSpace7.ToString();
@@ -745,13 +745,13 @@ public class MagazineItemDescription : MonoBehaviour
 				//если тип улучшения урона ракет
 				case 8:
 					//если уже был куплен бонус с ракетами
-					int idTypePlaneSpace8=0;
+					int idTypeRocketSpace8=0;
 
 					// Same highest-tier search as case 4, over RocketBonus.
-					while(PrefManager.HasPref(PrefManager.RocketBonus, 0, idTypePlaneSpace8+1))
+					while(PrefManager.HasPref(PrefManager.RocketBonus, 0, idTypeRocketSpace8+1))
 					{
 						//инкрементим
-						idTypePlaneSpace8++;
+						idTypeRocketSpace8++;
 					}
 
 					//получаем бонусы
@@ -761,24 +761,24 @@ public class MagazineItemDescription : MonoBehaviour
 					int rocketCountSpace8 = 0;
 
 					//если бонус был куплен до этого
-					if(PrefManager.HasPref(PrefManager.RocketBonus, 0, idTypePlaneSpace8) == true)
+					if(PrefManager.HasPref(PrefManager.RocketBonus, 0, idTypeRocketSpace8) == true)
 					{
 						//то берём id того что был куплен + +1 идно скрипта "GameBonus"
-						rocketCountSpace8 = PrefManager.GetIntPref(PrefManager.RocketBonus, 0, idTypePlaneSpace8) + skillParametrs.rocketParametrs[idTypePlaneSpace8].num;
+						rocketCountSpace8 = PrefManager.GetIntPref(PrefManager.RocketBonus, 0, idTypeRocketSpace8) + skillParametrs.rocketParametrs[idTypeRocketSpace8].num;
 					//если бонус ещё не был куплен
 					}else
 					{
 						//то берём значение по умолчанию
-						rocketCountSpace8 = skillParametrs.rocketParametrs[idTypePlaneSpace8].num;
+						rocketCountSpace8 = skillParametrs.rocketParametrs[idTypeRocketSpace8].num;
 					}
 
 					//расчитываем
-					float damagePlus8 = rocketCountSpace8 * skillParametrs.rocketParametrs[idTypePlaneSpace8].damage * 
+					float damagePlus8 = rocketCountSpace8 * skillParametrs.rocketParametrs[idTypeRocketSpace8].damage * 
 						(1.0f  + (PrefManager.GetFloatPref(PrefManager.RocketDamageBonus, towerId) + PrefManager.GetFloatPref(PrefManager.PlayerBonus, 1))/100);
 
 					// Only the per-tower bonus changes, to cashBonus8[1]. The count and tier stay
 					// the same.
-					float damagePlusAdd8 = rocketCountSpace8 * skillParametrs.rocketParametrs[idTypePlaneSpace8].damage * 
+					float damagePlusAdd8 = rocketCountSpace8 * skillParametrs.rocketParametrs[idTypeRocketSpace8].damage * 
 						(1.0f  + (cashBonus8[1] + PrefManager.GetFloatPref(PrefManager.PlayerBonus, 1))/100);
 
 					//формируем строку
@@ -804,28 +804,28 @@ public class MagazineItemDescription : MonoBehaviour
 				//если тип улучшения ракет
 				case 9:
 					//если уже был куплен бонус с ракетами
-					int idTypePlaneSpace9=0;
+					int idTypeRocketSpace9=0;
 
 					// Same as case 5, comparing the highest saved rocket tier with the chosen one.
-					while(PrefManager.HasPref(PrefManager.RocketBonus, 0, idTypePlaneSpace9+1))
+					while(PrefManager.HasPref(PrefManager.RocketBonus, 0, idTypeRocketSpace9+1))
 					{
 						//инкрементим
-						idTypePlaneSpace9++;
+						idTypeRocketSpace9++;
 					}
 
 					//если из префа неизвестен id
 					int rocketCountSpace91 = 0;
 
 					//если бонус был куплен до этого
-					if(PrefManager.HasPref(PrefManager.RocketBonus, 0, idTypePlaneSpace9) == true)
+					if(PrefManager.HasPref(PrefManager.RocketBonus, 0, idTypeRocketSpace9) == true)
 					{
 						//то берём id того что был куплен + +1 идно скрипта "GameBonus"
-						rocketCountSpace91 = PrefManager.GetIntPref(PrefManager.RocketBonus, 0, idTypePlaneSpace9) + skillParametrs.rocketParametrs[idTypePlaneSpace9].num;
+						rocketCountSpace91 = PrefManager.GetIntPref(PrefManager.RocketBonus, 0, idTypeRocketSpace9) + skillParametrs.rocketParametrs[idTypeRocketSpace9].num;
 					//если бонус ещё не был куплен
 					}else
 					{
 						//то берём значение по умолчанию
-						rocketCountSpace91 = skillParametrs.rocketParametrs[idTypePlaneSpace9].num;
+						rocketCountSpace91 = skillParametrs.rocketParametrs[idTypeRocketSpace9].num;
 					}
 
 					//если из префа неизвестен id
@@ -844,7 +844,7 @@ public class MagazineItemDescription : MonoBehaviour
 					}
 
 					//расчитываем
-					float damagePlusSpace91 = rocketCountSpace91 * skillParametrs.rocketParametrs[idTypePlaneSpace9].damage * 
+					float damagePlusSpace91 = rocketCountSpace91 * skillParametrs.rocketParametrs[idTypeRocketSpace9].damage * 
 						(1.0f  + (PrefManager.GetFloatPref(PrefManager.RocketDamageBonus, towerId) + PrefManager.GetFloatPref(PrefManager.PlayerBonus, 1))/100);
 
 					// The bonus percentage is the same on both sides, so only the tier data
@@ -871,7 +871,7 @@ public class MagazineItemDescription : MonoBehaviour
 
 
 					// Radius has no bonus applied.
-					float r91 = skillParametrs.rocketParametrs[idTypePlaneSpace9].radius;
+					float r91 = skillParametrs.rocketParametrs[idTypeRocketSpace9].radius;
 					float r92 = skillParametrs.rocketParametrs[updater.GetIdBonus()].radius;
 
 					// A negative difference shows without a plus sign.
@@ -896,7 +896,7 @@ public class MagazineItemDescription : MonoBehaviour
 
 					// Shows the attack time of the current tier, then the change to the chosen
 					// tier's attack time.
-					float a91 = skillParametrs.rocketParametrs[idTypePlaneSpace9].attackTime;
+					float a91 = skillParametrs.rocketParametrs[idTypeRocketSpace9].attackTime;
 					float a92 = skillParametrs.rocketParametrs[updater.GetIdBonus()].attackTime;
 
 					// A difference of zero shows as "+0".
@@ -924,7 +924,7 @@ public class MagazineItemDescription : MonoBehaviour
 				//тип колличества ракет
 				case 10:
 					//если бонус был куплен
-					int idPlaneBonus10 = updater.GetIdBonus();
+					int idRocketBonus10 = updater.GetIdBonus();
 
 					//формируем строку
 					string difNum10 = string.Empty;
@@ -943,15 +943,15 @@ public class MagazineItemDescription : MonoBehaviour
 					//если был куплен
 					int rocketCount10 = 0;
 					// Reads the count for the tier chosen by updater.
-					if(PrefManager.HasPref(PrefManager.RocketBonus, 0, idPlaneBonus10) == true)
+					if(PrefManager.HasPref(PrefManager.RocketBonus, 0, idRocketBonus10) == true)
 					{
 						// Saved purchases are added to the tier's base num.
-						rocketCount10 = PrefManager.GetIntPref(PrefManager.RocketBonus, 0, idPlaneBonus10) + skillParametrs.rocketParametrs[idPlaneBonus10].num;
+						rocketCount10 = PrefManager.GetIntPref(PrefManager.RocketBonus, 0, idRocketBonus10) + skillParametrs.rocketParametrs[idRocketBonus10].num;
 					//если ещё нет
 					}else
 					{
 						// If nothing is saved, the tier's base num is the rocket count.
-						rocketCount10 = skillParametrs.rocketParametrs[idPlaneBonus10].num;
+						rocketCount10 = skillParametrs.rocketParametrs[idRocketBonus10].num;
 					}
 
 					//ставим значения
@@ -960,7 +960,7 @@ public class MagazineItemDescription : MonoBehaviour
 
 					//текущий урон с учётом бонусов
 					float damagePlusSpace101 = rocketCount10 
-						* skillParametrs.rocketParametrs[idPlaneBonus10].damage 
+						* skillParametrs.rocketParametrs[idRocketBonus10].damage 
 							* (1.0f  + (PrefManager.GetFloatPref(PrefManager.RocketDamageBonus, towerId) 
 								+ PrefManager.GetFloatPref(PrefManager.PlayerBonus, 1))/100);
 
