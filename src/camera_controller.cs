@@ -30,7 +30,7 @@ public class camera_controller : MonoBehaviour
         currentCamera = Camera.main;
         cashTransform = transform;
         level = GameObject.Find("level").transform.Find("bg").GetComponent<SpriteRenderer>();
-        aspectRatio = ((float)Screen.width / (float)Screen.height);
+        aspectRatio = ((float)Screen.width / Screen.height);
         // Picks the largest orthographic size whose view still fits inside the background. For
         // example, a 40x20 bg on a 16:9 screen gives ratio 2 ≥ 1.78, so the max is 10.
         if ((level.bounds.size.x / level.bounds.size.y) >= aspectRatio)
@@ -232,7 +232,7 @@ public class camera_controller : MonoBehaviour
             cashTransform.position = endPos_2;
 
             // Re-anchors the drag so lifting one finger does not make the view jump.
-            dragOrigin = currentCamera.ScreenToWorldPoint((Vector2)Input.GetTouch(0).position);
+            dragOrigin = currentCamera.ScreenToWorldPoint(Input.GetTouch(0).position);
         }
         else
         {
@@ -242,7 +242,7 @@ public class camera_controller : MonoBehaviour
                 zoomTo = Vector3.zero;
                 if (Input.touchCount > 0)
                 {
-                    dragOrigin = currentCamera.ScreenToWorldPoint((Vector2)Input.GetTouch(0).position);
+                    dragOrigin = currentCamera.ScreenToWorldPoint(Input.GetTouch(0).position);
                 }
             }
         }
@@ -254,7 +254,7 @@ public class camera_controller : MonoBehaviour
         {
             if (Input.GetTouch(0).phase == TouchPhase.Began)
             {
-                dragOrigin = currentCamera.ScreenToWorldPoint((Vector2)Input.GetTouch(0).position);
+                dragOrigin = currentCamera.ScreenToWorldPoint(Input.GetTouch(0).position);
                 isPress = true;
             }
 
@@ -268,7 +268,7 @@ public class camera_controller : MonoBehaviour
             {
                 if (Input.GetTouch(0).phase == TouchPhase.Moved)
                 {
-                    cashTransform.position = Vector3.MoveTowards(cashTransform.position, -currentCamera.ScreenToWorldPoint((Vector2)Input.GetTouch(0).position) + cashTransform.position + dragOrigin, fps * Time.deltaTime);
+                    cashTransform.position = Vector3.MoveTowards(cashTransform.position, -currentCamera.ScreenToWorldPoint(Input.GetTouch(0).position) + cashTransform.position + dragOrigin, fps * Time.deltaTime);
                     Vector3 endPos_1 = cashTransform.position;
                     endPos_1.x = Mathf.Clamp(endPos_1.x, maxXleft, maxXright);
                     cashTransform.position = endPos_1;
