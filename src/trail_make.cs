@@ -104,9 +104,9 @@ public class trail_make : MonoBehaviour
 					// Heading turns toward the target by at most angularSpeed degrees, so the
 					// track curves like the vehicle's path.
 					angle = Quaternion.RotateTowards (newTrail.transform.rotation, Quaternion.Euler (0, 0, angle), angularSpeed).eulerAngles.z;
-					curPosition = (Vector2)(new Vector2 
+					curPosition = new Vector2 
 						(curPosition.x + distTrail * Mathf.Cos(angle * Mathf.Deg2Rad), 
-							curPosition.y + distTrail * Mathf.Sin(angle * Mathf.Deg2Rad)));
+							curPosition.y + distTrail * Mathf.Sin(angle * Mathf.Deg2Rad));
 
 					iter++;
 				}
@@ -171,9 +171,9 @@ public class trail_make : MonoBehaviour
 						newTrail.transform.rotation = Quaternion.Euler (0, 0, angle);
 						angle = Mathf.Atan2 (road[l] [j] [i].y - curPosition.y, road[l] [j] [i].x - curPosition.x) * Mathf.Rad2Deg;
 						angle = Quaternion.RotateTowards (newTrail.transform.rotation, Quaternion.Euler (0, 0, angle), angularSpeed).eulerAngles.z;
-						curPosition = (Vector2)(new Vector2 
+						curPosition = new Vector2 
 							(curPosition.x + distTrail * Mathf.Cos(angle * Mathf.Deg2Rad), 
-								curPosition.y + distTrail * Mathf.Sin(angle * Mathf.Deg2Rad)));
+								curPosition.y + distTrail * Mathf.Sin(angle * Mathf.Deg2Rad));
 
 						iter++;
 					}
