@@ -41,7 +41,7 @@ public class BangController : MonoBehaviour
         cashTransform.localScale = new Vector3(sizeNew / size0, sizeNew / size0, 1f);
         if (isRndRotation)
         {
-            cashTransform.localRotation = Quaternion.Euler(0f, 0f, (float)Random.Range(0, 360));
+            cashTransform.localRotation = Quaternion.Euler(0f, 0f, Random.Range(0, 360));
         }
         gameObject.SetActive(true);
     }

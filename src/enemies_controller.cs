@@ -47,7 +47,7 @@ public class enemies_controller : MonoBehaviour {
         rendererSprite = GetComponent<SpriteRenderer>();
         v = 0f;
         v0 = 0f;
-        lifeLine = (Transform)Instantiate(lifeLine);
+        lifeLine = Instantiate(lifeLine);
         lifeLine.SetParent(cashTransform);
         lifeLine_controller = lifeLine.GetComponent<life_line>();
         lifeLine_controller.init();

@@ -211,7 +211,7 @@ public class level_loader : MonoBehaviour
 						// Enemy lives scale by the equalizer pref divided by 100, plus max, minus
 						// percent times difficulty. With max 1.2, percent 0.1, difficulty 2 and
 						// equalizer 0, lives 100 becomes 100 * (0 + 1.2 - 0.2) = 100.
-						lives = lives * (((float)PrefManager.GetFloatPref(PrefManager.GreatEqualizer) / 100) + MaxD - (PercD * GameParametrs.DIFFICULT));
+						lives = lives * ((PrefManager.GetFloatPref(PrefManager.GreatEqualizer) / 100) + MaxD - (PercD * GameParametrs.DIFFICULT));
 					} else {
 						// A stage id of -1 skips the equalizer term, so only max minus percent
 						// times difficulty applies. With max 1.2, percent 0.1 and difficulty 2,
