@@ -53,7 +53,7 @@ public class plane_controller : enemies_controller
         road = level_factory.road.airRoad[numRoad][subNumRoad];
         cashTransform.position = road[0];
         // Faces the plane along its first segment at spawn; road needs at least two points.
-        ang = Mathf.Atan2(road[1].y - road[0].y, road[1].x - road[0].x) * 57.29578f;
+        ang = Mathf.Atan2(road[1].y - road[0].y, road[1].x - road[0].x) * Mathf.Rad2Deg;
         cashTransform.rotation = Quaternion.Euler(0, 0, ang); 
     }
 

@@ -54,7 +54,7 @@ public class ship_controller : enemies_controller
         road = level_factory.road.shipRoad[numRoad][subNumRoad];
         cashTransform.position = road[0];
         // Initial heading along the first segment; the path needs at least two points.
-        ang = Mathf.Atan2(road[1].y - road[0].y, road[1].x - road[0].x) * 57.29578f;
+        ang = Mathf.Atan2(road[1].y - road[0].y, road[1].x - road[0].x) * Mathf.Rad2Deg;
         cashTransform.rotation = Quaternion.Euler(0, 0, ang);
     }
 

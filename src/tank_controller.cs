@@ -53,7 +53,7 @@ public class tank_controller : enemies_controller
         cashTransform.position = road[0];
         // Sets the start heading from the first two waypoints so the tank does not spin on its
         // first frame.
-        ang = Mathf.Atan2(road[1].y - road[0].y, road[1].x - road[0].x) * 57.29578f;
+        ang = Mathf.Atan2(road[1].y - road[0].y, road[1].x - road[0].x) * Mathf.Rad2Deg;
         cashTransform.rotation = Quaternion.Euler(0, 0, ang);
     }
 
