@@ -11,7 +11,7 @@ public class camera_controller : MonoBehaviour
     public float ortoCurrent;
     public float ortoSizeMin;
     private float speedZoom = 60;
-    private int fps;
+    private int speedMove;
     private Transform gun_ico, aim_air_ico, aim_bomb_help_ico;
     private float maxXleft, maxXright, maxYleft, maxYright, ortoSizeMax;
     private Vector3 dragOrigin, zoomTo;
@@ -48,7 +48,7 @@ public class camera_controller : MonoBehaviour
         aim_bomb_help_ico = GameObject.Find("aim_bomb_help_ico").transform;
         // Used as the MoveTowards step per second. At 3600, moves complete almost within one
         // frame.
-        fps = 3600;
+        speedMove = 3600;
         // Normalises pinch distance to a 1280-pixel-wide screen. On a 640-pixel-wide screen the
         // factor is 2.
         curWidthToNormal = 1280f / Screen.width;
@@ -210,7 +210,7 @@ public class camera_controller : MonoBehaviour
                 {
                     // Shifts the camera so the stored point stays under the pointer. This is
                     // skipped at minimum size.
-                    cashTransform.position = Vector3.MoveTowards(cashTransform.position, -currentCamera.ScreenToWorldPoint(Input.mousePosition) + cashTransform.position + zoomTo, fps * Time.deltaTime);
+                    cashTransform.position = Vector3.MoveTowards(cashTransform.position, -currentCamera.ScreenToWorldPoint(Input.mousePosition) + cashTransform.position + zoomTo, speedMove * Time.deltaTime);
                 }
             }
             
@@ -268,7 +268,7 @@ public class camera_controller : MonoBehaviour
             {
                 if (Input.GetTouch(0).phase == TouchPhase.Moved)
                 {
-                    cashTransform.position = Vector3.MoveTowards(cashTransform.position, -currentCamera.ScreenToWorldPoint(Input.GetTouch(0).position) + cashTransform.position + dragOrigin, fps * Time.deltaTime);
+                    cashTransform.position = Vector3.MoveTowards(cashTransform.position, -currentCamera.ScreenToWorldPoint(Input.GetTouch(0).position) + cashTransform.position + dragOrigin, speedMove * Time.deltaTime);
                     Vector3 endPos_1 = cashTransform.position;
                     endPos_1.x = Mathf.Clamp(endPos_1.x, maxXleft, maxXright);
                     cashTransform.position = endPos_1;
